@@ -1,0 +1,70 @@
+using Dalrazo.Api.Abstracciones.B2B.Repositorios;
+using CS_B2X_PKG = Dalrazo.Bd.Cs_b2x_pkg;
+using Dalrazo.CasosDeUso.Atributos;
+using Dalrazo.Filtros;
+using Dalrazo.Idiomas.Modelos;
+using System.Data;
+using System.Linq;
+
+namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios;
+
+/// <summary>
+/// Order document types for a company group, with their state code and description.
+/// </summary>
+[Repositorio(typeof(IRepositorioDeTiposPedidoVenta), Microsoft.Extensions.DependencyInjection.ServiceLifetime.Scoped)]
+public class RepositorioDeTiposPedidoVenta : IRepositorioDeTiposPedidoVenta
+{
+    private readonly Bd.Servicios.IUnidadDeTrabajo unidadDeTrabajo;
+    private readonly IdiomaDePeticion idioma;
+
+    private IDbTransaction Transaccion => this.unidadDeTrabajo.Transaccion;
+
+    public RepositorioDeTiposPedidoVenta
+    (
+        Bd.Servicios.IUnidadDeTrabajo p_unidadDeTrabajo,
+        IdiomaDePeticion p_idioma
+    ) : base()
+    {
+        this.unidadDeTrabajo = p_unidadDeTrabajo;
+        this.idioma = p_idioma;
+    }
+
+    public IEnumerable<IRepositorioDeTiposPedidoVenta.TipoPedidoVenta> DameLista
+    (
+        string p_empgrupo_cod,
+        Condicion p_condicion,
+        Ordenacion p_ordenacion,
+        int? p_pagina,
+        int? p_elementos
+    )
+    {
+        string mOpciones = LlamadasDalrazo.OpcionesListado(p_condicion, p_ordenacion, p_pagina, p_elementos);
+        // "PED" selects order types; the same package call with "OFE" serves the quote repository.
+        return CS_B2X_PKG.DAME_TIPOS_DOCUM(this.Transaccion, p_empgrupo_cod, "V", "PED", this.idioma.CultureInfo.Name, mOpciones).Select
+        (
+            p =>
+                new IRepositorioDeTiposPedidoVenta.TipoPedidoVenta
+                (
+                    p.COD,
+                    p.DESCRIP,
+                    p.GGESTADO_COD,
+                    p.GGESTADO_DESC
+                )
+        ).ToArray();
+    }
+
+    public IRepositorioDeTiposPedidoVenta.TipoPedidoVenta DameFicha
+    (
+        string p_empgrupo_cod,
+        string p_ggpedtip_cod
+    )
+    {
+        // The code is spliced into the filter text between quotes, so a code containing a quote
+        // changes the filter expression.
+        Condicion cnd = Condicion.Crea("(cod:'" + p_ggpedtip_cod + "')");
+
+        // Asks for page 1 with 1 element; SingleOrDefault returns null when the code does not
+        // exist.
+        return this.DameLista(p_empgrupo_cod, cnd, null, 1, 1).SingleOrDefault();
+    }
+}
