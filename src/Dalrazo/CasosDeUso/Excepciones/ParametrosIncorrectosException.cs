@@ -1,0 +1,6 @@
+namespace Dalrazo.CasosDeUso.Excepciones;
+
+public class ParametrosIncorrectosException : Exception
+{
+    public ParametrosIncorrectosException(string? p_mensaje = null) : base(p_mensaje) { }
+}
