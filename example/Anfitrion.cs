@@ -36,7 +36,7 @@ public static class Anfitrion
             l_modulo.ConfiguraAplicacion(new ProveedorDeOpcionesDeConfiguracion(l_constructor), l_entorno);
         IConfiguration l_configuracion = l_constructor.Build();
 
-        var l_servicios = new ServiceCollection();
+        IServiceCollection l_servicios = new ServiceCollection();
         l_servicios.AddSingleton(l_configuracion);
         foreach (var l_modulo in l_modulos)
             l_modulo.ConfiguraServicios(new ProveedorDeOpcionesDeInyeccion(l_servicios), l_configuracion, l_entorno.EnvironmentName);
@@ -50,6 +50,7 @@ public static class Anfitrion
         l_servicios.AddScoped<DatosDePeticion>();
         l_servicios.AddScoped(s => s.GetRequiredService<DatosDePeticion>().Usuario!);
         l_servicios.AddScoped(s => s.GetRequiredService<DatosDePeticion>().Idioma!);
+        l_servicios.AddSingleton<Dalrazo.Api.Abstracciones.B2B.Servicios.IServicioDeAjustes, ServicioDeAjustes>();
         return l_servicios.BuildServiceProvider();
     }
 

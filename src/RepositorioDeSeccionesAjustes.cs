@@ -1,6 +1,7 @@
 using Oracle.ManagedDataAccess.Client;
 using Dalrazo.Api.Abstracciones.B2B.Repositorios;
 using Dalrazo.Bd.Servicios;
+using Dalrazo.CasosDeUso.Atributos;
 using Dalrazo.Filtros;
 using System.Data;
 using System.Text.Json;
@@ -11,6 +12,7 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
     /// Reads and writes one settings section per company as JSON, through the PARAM_B2X_PKG stored
     /// procedures on the connection of the current unit of work.
     /// </summary>
+    [Repositorio(typeof(IRepositorioDeSeccionesAjustes), Microsoft.Extensions.DependencyInjection.ServiceLifetime.Scoped)]
     public class RepositorioDeSeccionesAjustes : IRepositorioDeSeccionesAjustes
     {
         readonly IUnidadDeTrabajo unidadDeTrabajo;

@@ -3,6 +3,12 @@ namespace Dalrazo.Filtros;
 public static class UtilidadesFiltros
 {
     /// <summary>
+    /// LlamadasDalrazo.OpcionesListado as an extension of the filter.
+    /// </summary>
+    public static string OpcionesListado(this Condicion? p_filtros, Ordenacion? p_orden, int? p_pagina, int? p_elementos)
+        => LlamadasDalrazo.OpcionesListado(p_filtros, p_orden, p_pagina, p_elementos);
+
+    /// <summary>
     /// Keeps the rows of the requested page of the loaded rows (page 2 of size 10 gives rows 11 to
     /// 20); with no page or size every row is kept.
     /// </summary>

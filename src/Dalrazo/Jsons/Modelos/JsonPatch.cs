@@ -7,10 +7,10 @@ public static class JsonPatch
     private static readonly JsonSerializerOptions opciones = new() { PropertyNameCaseInsensitive = true };
 
     /// <summary>
-    /// For one path: whether an add, replace or remove sets it, the value it sets (default for a
-    /// remove) and the original value that a test operation on the same path gives.
+    /// For one path: whether an add, replace or remove sets it (hayValor), the value it sets (valor,
+    /// default for a remove) and the original value that a test operation on the same path expects.
     /// </summary>
-    public static (bool, T?, T?) Extrae<T>(JsonPatchOperacion[] p_operaciones, string p_path)
+    public static (bool hayValor, T? valor, T? error) Extrae<T>(JsonPatchOperacion[] p_operaciones, string p_path)
     {
         var l_operaciones = (p_operaciones ?? []).Where(o => string.Equals(o.path, p_path, StringComparison.OrdinalIgnoreCase)).ToArray();
         var l_cambio = l_operaciones.LastOrDefault(o => o.op is "add" or "replace" or "remove");

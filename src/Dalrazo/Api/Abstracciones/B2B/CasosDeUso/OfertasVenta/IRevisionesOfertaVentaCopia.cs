@@ -1,0 +1,6 @@
+namespace Dalrazo.Api.Abstracciones.B2B.CasosDeUso.OfertasVenta;
+
+public interface IRevisionesOfertaVentaCopia
+{
+    public enum RecalculaPreciosYDescuentos { RECALCULA, MANTIENE }
+}

@@ -1,0 +1,6 @@
+namespace Dalrazo.Api.Abstracciones.B2B.CasosDeUso.PedidosVenta;
+
+public interface IValidacionesCreaLineaPedidoVenta
+{
+    public enum Campo { Gaart_cod, F_entrprev, C_uni1, Pr_precio }
+}

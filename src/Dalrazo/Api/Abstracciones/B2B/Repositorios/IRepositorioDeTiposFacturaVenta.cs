@@ -1,0 +1,10 @@
+using Dalrazo.Filtros;
+
+namespace Dalrazo.Api.Abstracciones.B2B.Repositorios;
+
+public interface IRepositorioDeTiposFacturaVenta
+{
+    public record TipoFacturaVenta(string? Cod, string? Descrip);
+
+    IEnumerable<TipoFacturaVenta> DameLista(string p_empgrupo_cod, Condicion p_condicion, Ordenacion p_orden, int? p_pagina, int? p_elementos);
+}

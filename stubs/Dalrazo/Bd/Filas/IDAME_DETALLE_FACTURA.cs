@@ -1,0 +1,28 @@
+namespace Dalrazo.Bd;
+
+public static partial class Cs_b2x_pkg
+{
+    /// <summary>
+    /// Stand-in row type of DAME_DETALLE_FACTURA: an invoice line with the delivery note it comes from, its names and amount.
+    /// </summary>
+    public interface IDAME_DETALLE_FACTURA
+    {
+        string? GGALBTIP_COD { get; }
+        int? N_ALBARAN { get; }
+        string? N_LIN { get; }
+        string? GAART_COD { get; }
+        string? GAART_DES { get; }
+        string? DESCRIP { get; }
+        string? GAALMNOM_COD { get; }
+        string? GAALMNOM_DES { get; }
+        decimal? C_UNI1 { get; }
+        string? GAUNITIP_UNI1 { get; }
+        string? GAUNITIP_UNI1_DES { get; }
+        decimal? PR_PRECIO { get; }
+        decimal? PJ_DTOMED { get; }
+        decimal? IMPORTE { get; }
+        string? MONEDAS_COD { get; }
+        string? MONEDAS_DES { get; }
+        string? MONEDAS_ISO { get; }
+    }
+}

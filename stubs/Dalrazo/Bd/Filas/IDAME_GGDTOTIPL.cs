@@ -1,0 +1,13 @@
+namespace Dalrazo.Bd;
+
+public static partial class Cs_b2x_pkg
+{
+    /// <summary>
+    /// Stand-in row type of DAME_GGDTOTIPL.
+    /// </summary>
+    public interface IDAME_GGDTOTIPL
+    {
+        string? COD { get; }
+        string? DESCRIP { get; }
+    }
+}

@@ -1,0 +1,32 @@
+namespace Dalrazo.Bd;
+
+public static partial class Cs_b2x_pkg
+{
+    /// <summary>
+    /// Stand-in row type of DAME_LIN_CAPITULOS.
+    /// </summary>
+    public interface IDAME_LIN_CAPITULOS
+    {
+        int? N_LIN { get; }
+        string? GAART_COD { get; }
+        string? GAART_DES { get; }
+        string? DESCRIP { get; }
+        string? GAALMNOM_COD { get; }
+        string? GAALMNOM_DES { get; }
+        decimal? C_UNI1 { get; }
+        decimal? C_SERV1 { get; }
+        string? GAUNITIP_UNI1 { get; }
+        string? GAUNITIP_UNI1_DES { get; }
+        decimal? PR_PRECIO { get; }
+        decimal? PJ_DTOMED { get; }
+        decimal? IMPORTE { get; }
+        DateTime? F_ENTRPREV { get; }
+        string? OBSER { get; }
+        string? HIST_SN { get; }
+        string? DISPONIBILIDAD { get; }
+        DateTime? F_DISPONIBLE { get; }
+        string? MONEDAS_COD { get; }
+        string? MONEDAS_DES { get; }
+        string? MONEDAS_ISO { get; }
+    }
+}
