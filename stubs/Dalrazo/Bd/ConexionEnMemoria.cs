@@ -14,16 +14,13 @@ public sealed class ConexionEnMemoria : IDbConnection
 
     public ConexionEnMemoria()
     {
+        using var l_semilla = Assembly.GetExecutingAssembly().GetManifestResourceStream("semilla.json")!;
+        using var l_documento = JsonDocument.Parse(l_semilla);
         this.Tablas = new(StringComparer.OrdinalIgnoreCase);
-        var l_ensamblado = Assembly.GetExecutingAssembly();
-        foreach (var l_recurso in l_ensamblado.GetManifestResourceNames().Where(r => r.StartsWith("semilla")))
-        {
-            using var l_semilla = l_ensamblado.GetManifestResourceStream(l_recurso)!;
-            using var l_documento = JsonDocument.Parse(l_semilla);
-            foreach (var l_tabla in l_documento.RootElement.EnumerateObject())
-                this.Tabla(l_tabla.Name).AddRange(l_tabla.Value.EnumerateArray()
-                    .Select(f => new Fila(f.EnumerateObject().ToDictionary(c => c.Name, c => Valor(c.Value)))));
-        }
+        foreach (var l_tabla in l_documento.RootElement.EnumerateObject())
+            this.Tablas[l_tabla.Name] = l_tabla.Value.EnumerateArray()
+                .Select(f => new Fila(f.EnumerateObject().ToDictionary(c => c.Name, c => Valor(c.Value))))
+                .ToList();
     }
 
     private static object? Valor(JsonElement p_valor) => p_valor.ValueKind switch
