@@ -82,7 +82,7 @@ public static partial class Cs_acclogin_pkg
 
     private static void Cambia(Fila p_usuario, string? p_perfil, string p_columna, object? p_valor, string? p_sn)
     {
-        if (p_sn == "S" && (p_perfil == "A" || p_columna == "EMP_COD"))
-            p_usuario[p_columna] = p_valor;
+        if (p_perfil == "A" || p_columna == "EMP_COD")
+            p_usuario.Cambia(p_columna, p_valor, p_sn);
     }
 }

@@ -255,7 +255,7 @@ public static partial class Cs_b2x_pkg
         int? p_gvagente_cod, DateTime? p_f_consumo_des, DateTime? p_f_consumo_has, string? p_formato_imagen,
         string? p_idioma, DateTime p_f_hoy, int p_mes_mov, string? p_opciones)
         => p_transaccion.LineasDeClipr(p_empgrupo_cod, p_emp_cod, p_lado, p_ggclipr_cod, "ALB", p_f_consumo_des, p_f_consumo_has)
-            .Where(l => p_gvagente_cod is null || IgualCli(l.Cabecera.Valor("GVAGENTE_COD"), p_gvagente_cod))
+            .Where(l => p_gvagente_cod is null || TablasEnMemoria.Igual(l.Cabecera.Valor("GVAGENTE_COD"), p_gvagente_cod))
             .GroupBy(l => l.Linea.Lee<string>("GAART_COD"))
             .Select(g =>
             {
@@ -346,12 +346,10 @@ public static partial class Cs_b2x_pkg
     /// </summary>
     internal static bool VeCliente(Fila p_clipr, string? p_tip_user, object? p_xxx_cod) => p_tip_user switch
     {
-        "C" or "P" => IgualCli(p_clipr.Valor("GGCLIPR_COD"), p_xxx_cod),
-        "S" => IgualCli(p_clipr.Valor("GVAGENTE_COD"), p_xxx_cod),
+        "C" or "P" => TablasEnMemoria.Igual(p_clipr.Valor("GGCLIPR_COD"), p_xxx_cod),
+        "S" => TablasEnMemoria.Igual(p_clipr.Valor("GVAGENTE_COD"), p_xxx_cod),
         _ => true
     };
-
-    internal static bool IgualCli(object? p_valor, object? p_otro) => OpcionesDeLlamada.Iguales(p_valor, Convert.ToString(p_otro, CultureInfo.InvariantCulture));
 
     private static IEnumerable<Fila> FichasDeClipr(this IDbTransaction p_transaccion, string? p_empgrupo_cod, string? p_emp_cod, string? p_lado, string? p_tip_user,
         int? p_xxxx_cod, string? p_idioma)
@@ -449,7 +447,7 @@ public static partial class Cs_b2x_pkg
     private static (Fila Cabecera, Fila Linea, DateTime Fecha)[] LineasDeArticulo(this IDbTransaction p_transaccion, string? p_empgrupo_cod, string? p_emp_cod, string? p_lado,
         int? p_ggclipr_cod, string? p_gaart_cod)
         => p_transaccion.LineasDeClipr(p_empgrupo_cod, p_emp_cod, p_lado, p_ggclipr_cod, "ALB", null, null)
-            .Where(l => IgualCli(l.Linea.Valor("GAART_COD"), p_gaart_cod)).ToArray();
+            .Where(l => TablasEnMemoria.Igual(l.Linea.Valor("GAART_COD"), p_gaart_cod)).ToArray();
 
     internal static DateTime FechaDoc(Fila p_cabecera) => p_cabecera.Lee<DateTime?>("FECHA") ?? DateTime.MinValue;
 
@@ -462,8 +460,8 @@ public static partial class Cs_b2x_pkg
     /// The description (DESCRIP_&lt;language&gt; when the row has it) of the row whose key column has the value.
     /// </summary>
     private static object? DescripDe(this IEnumerable<Fila> p_filas, string p_clave, object? p_valor, string? p_idioma, string p_columna = "DESCRIP")
-        => p_valor is null ? null : p_filas.Where(f => IgualCli(f.Valor(p_clave), p_valor))
-            .Select(f => f.Valor(p_columna + "_" + p_idioma?.Split('-')[0]) ?? f.Valor(p_columna)).FirstOrDefault();
+        => p_valor is null ? null : p_filas.Where(f => TablasEnMemoria.Igual(f.Valor(p_clave), p_valor))
+            .Select(f => f.Descripcion(p_idioma, p_columna)).FirstOrDefault();
 
     /// <summary>
     /// Adds the columns of the other row that the row does not have yet.
@@ -481,8 +479,8 @@ public static partial class Cs_b2x_pkg
     /// </summary>
     private static void CambiaCli(Fila? p_fila, params (string Columna, object? Valor, string? Sn)[] p_cambios)
     {
-        foreach (var l_cambio in p_cambios.Where(c => p_fila is not null && c.Sn == "S"))
-            p_fila![l_cambio.Columna] = l_cambio.Valor is int l_entero ? (decimal)l_entero : l_cambio.Valor;
+        foreach (var l_cambio in p_cambios)
+            p_fila?.Cambia(l_cambio.Columna, l_cambio.Valor is int l_entero ? (decimal)l_entero : l_cambio.Valor, l_cambio.Sn);
     }
 
     #endregion

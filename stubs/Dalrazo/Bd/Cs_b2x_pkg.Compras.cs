@@ -91,7 +91,7 @@ public static partial class Cs_b2x_pkg
         var l_fila = p_transaccion.ConImportes(p_cabecera);
         var l_clipr = p_transaccion.Tabla("GGCLIPR").Donde("LADO", p_cabecera["LADO"]).Donde("GGCLIPR_COD", p_cabecera.Valor("GGCLIPR_COD") ?? 0m).FirstOrDefault();
         l_fila[p_tipo] = p_cabecera["DOCTIP"];
-        l_fila[p_tipo[..^3] + "DES"] = p_transaccion.DescripcionDeDocumento("TIPOSDOC", p_cabecera, p_cabecera["DOCTIP"]);
+        l_fila[p_tipo[..^3] + "DES"] = p_transaccion.DescripcionDeDocumento("TIPOSDOC", p_cabecera["LADO"], p_cabecera["DOCUM"], p_cabecera["DOCTIP"]);
         l_fila[p_numero] = p_cabecera["NUMERO"];
         l_fila[p_fecha] = p_cabecera.Valor("FECHA");
         l_fila[p_su_ref] = p_cabecera.Valor("SU_REF");
@@ -100,7 +100,7 @@ public static partial class Cs_b2x_pkg
         for (var l_i = 1; l_i <= 3; l_i++)
             l_fila["CLASIFCLI" + l_i] = l_clipr?.Valor("CLASIFCLI" + l_i);
         l_fila["GVAGENTE_NOM"] = p_transaccion.Maestro("AGENTES", "GVAGENTE_COD", p_cabecera.Valor("GVAGENTE_COD"))?.Valor("GVAGENTE_NOM");
-        l_fila["GGESTADO_DES"] = p_transaccion.DescripcionDeDocumento("ESTADOS", p_cabecera, p_cabecera.Valor("GGESTADO_COD"));
+        l_fila["GGESTADO_DES"] = p_transaccion.DescripcionDeDocumento("ESTADOS", p_cabecera["LADO"], p_cabecera["DOCUM"], p_cabecera.Valor("GGESTADO_COD"));
         l_fila["GGMENVIO_DES"] = p_transaccion.Maestro("GGMENVIO", "COD", p_cabecera.Valor("GGMENVIO_COD"))?.Valor("DESCRIP");
         l_fila["RSOCIAL_NOM"] = p_transaccion.Maestro("RSOCIAL", "RSOCIAL_COD", p_cabecera.Valor("RSOCIAL_COD"))?.Valor("RSOCIAL_NOM");
         l_fila["TEFECT_DES"] = p_transaccion.Maestro("TEFECT", "COD", p_cabecera.Valor("TEFECT_COD"))?.Valor("DESCRIP");
@@ -108,10 +108,10 @@ public static partial class Cs_b2x_pkg
     }
 
     /// <summary>
-    /// The description of a code of the header's side and kind (document types, states).
+    /// The description of a code of a side and kind of document (document types, states).
     /// </summary>
-    private static object? DescripcionDeDocumento(this IDbTransaction p_transaccion, string p_tabla, Fila p_cabecera, object? p_cod)
-        => p_cod is null ? null : p_transaccion.Tabla(p_tabla).Donde("LADO", p_cabecera["LADO"]).Donde("DOCUM", p_cabecera["DOCUM"]).Donde("COD", p_cod)
+    internal static object? DescripcionDeDocumento(this IDbTransaction p_transaccion, string p_tabla, object? p_lado, object? p_docum, object? p_cod)
+        => p_cod is null ? null : p_transaccion.Tabla(p_tabla).Donde("LADO", p_lado).Donde("DOCUM", p_docum).Donde("COD", p_cod)
             .FirstOrDefault()?.Valor("DESCRIP");
 
     /// <summary>

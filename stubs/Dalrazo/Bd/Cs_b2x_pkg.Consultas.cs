@@ -62,5 +62,5 @@ public static partial class Cs_b2x_pkg
             .Select(f => f.Lee<string>("XSL")).FirstOrDefault();
 
     private static IEnumerable<Fila> ConDescripEnIdioma(IEnumerable<Fila> p_filas, string? p_idioma)
-        => p_filas.Select(f => new Fila(f) { ["DESCRIP"] = f.Valor("DESCRIP_" + p_idioma?.Split('-')[0]) ?? f.Valor("DESCRIP") });
+        => p_filas.Select(f => new Fila(f) { ["DESCRIP"] = f.Descripcion(p_idioma) });
 }

@@ -64,14 +64,14 @@ public static partial class Cs_b2x_pkg
            {
                ["CAMPO"] = l_campo["CAMPO"],
                [p_prefijo + "CLATIP_COD"] = l_tipo["CLATIP"],
-               ["DESCRIP"] = DescripDeFiltro(l_tipo, p_idioma),
+               ["DESCRIP"] = l_tipo.Descripcion(p_idioma),
                ["CODLIBRE_SN"] = l_tipo.Valor("CODLIBRE_SN"),
                ["NUM_SN"] = l_tipo.Valor("NUM_SN"),
                ["N_DIGITOS"] = l_tipo.Valor("N_DIGITOS"),
                ["N_DECIM"] = l_tipo.Valor("N_DECIM"),
                [p_prefijo + "CLATIP_PAD"] = l_tipo.Valor("CLATIP_PAD"),
                [p_prefijo + "CLASIF_COD"] = l_inicial?["COD"],
-               ["DESCRIP_" + p_entidad] = l_inicial is null ? null : DescripDeFiltro(l_inicial, p_idioma)
+               ["DESCRIP_" + p_entidad] = l_inicial?.Descripcion(p_idioma)
            };
 
     /// <summary>
@@ -96,8 +96,5 @@ public static partial class Cs_b2x_pkg
                            && (f.Valor("EMP_COD") is null || OpcionesDeLlamada.Iguales(f.Valor("EMP_COD"), p_emp_cod)));
 
     private static Fila CodigoYDescripDeFiltro(Fila p_fila, string? p_idioma)
-        => new() { ["COD"] = p_fila.Valor("COD"), ["DESCRIP"] = DescripDeFiltro(p_fila, p_idioma) };
-
-    private static object? DescripDeFiltro(Fila p_fila, string? p_idioma)
-        => p_fila.Valor("DESCRIP_" + p_idioma?.Split('-')[0]) ?? p_fila.Valor("DESCRIP");
+        => new() { ["COD"] = p_fila.Valor("COD"), ["DESCRIP"] = p_fila.Descripcion(p_idioma) };
 }

@@ -100,10 +100,10 @@ public static partial class Cs_b2x_pkg
         string? p_portpag, string p_portpag_sn)
     {
         var l_cabecera = Revision(p_transaccion, p_empgrupo_cod, p_emp_cod, p_lado, p_ggofetip_cod, p_n_ofe, p_n_revision);
-        Cambia(l_cabecera, "GGESTADO_COD", p_ggestado_cod, p_ggestado_cod_sn);
-        Cambia(l_cabecera, "SU_REF", p_su_ref_ofe, p_su_ref_ofe_sn);
-        Cambia(l_cabecera, "COMENTARIO", p_comentario, p_comentario_sn);
-        Cambia(l_cabecera, "PORTPAG", p_portpag, p_portpag_sn);
+        l_cabecera.Cambia("GGESTADO_COD", p_ggestado_cod, p_ggestado_cod_sn);
+        l_cabecera.Cambia("SU_REF", p_su_ref_ofe, p_su_ref_ofe_sn);
+        l_cabecera.Cambia("COMENTARIO", p_comentario, p_comentario_sn);
+        l_cabecera.Cambia("PORTPAG", p_portpag, p_portpag_sn);
     }
 
     /// <summary>
@@ -209,7 +209,7 @@ public static partial class Cs_b2x_pkg
     {
         var l_cabecera = Revision(p_transaccion, p_empgrupo_cod, p_emp_cod, p_lado, p_ggofetip_cod, p_n_ofe, p_n_revision);
         foreach (var l_capitulo in p_transaccion.DeLasCabeceras("DOCCAP", [l_cabecera]).Donde("CAPITULO", p_capitulo))
-            Cambia(l_capitulo, "DESCRIP", p_descrip, p_descrip_sn);
+            l_capitulo.Cambia("DESCRIP", p_descrip, p_descrip_sn);
     }
 
     /// <summary>
@@ -265,14 +265,14 @@ public static partial class Cs_b2x_pkg
         DateTime? p_f_entrprev_ori, DateTime? p_f_entrprev, string p_f_entrprev_sn, decimal? p_pj_dtomed_ori, decimal? p_pj_dtomed, string p_pj_dtomed_sn)
     {
         var l_linea = Linea(p_transaccion, p_empgrupo_cod, p_emp_cod, p_lado, p_ggofetip_cod, p_n_ofe, p_n_revision, p_capitulo, p_n_lin);
-        Cambia(l_linea, "MOTIVO", p_motivo, p_motivo_sn);
-        Cambia(l_linea, "GAART_COD", p_gaart_cod, p_gaart_cod_sn);
-        Cambia(l_linea, "DESCRIP", p_descrip, p_descrip_sn);
-        Cambia(l_linea, "GAALMNOM_COD", p_gaalmnom_cod, p_gaalmnom_cod_sn);
-        Cambia(l_linea, "C_UNI1", p_c_uni1, p_c_uni1_sn);
-        Cambia(l_linea, "PR_PRECIO", p_pr_precio, p_pr_precio_sn);
-        Cambia(l_linea, "F_ENTRPREV", Fecha(p_f_entrprev), p_f_entrprev_sn);
-        Cambia(l_linea, "PJ_DTOMED", p_pj_dtomed, p_pj_dtomed_sn);
+        l_linea.Cambia("MOTIVO", p_motivo, p_motivo_sn);
+        l_linea.Cambia("GAART_COD", p_gaart_cod, p_gaart_cod_sn);
+        l_linea.Cambia("DESCRIP", p_descrip, p_descrip_sn);
+        l_linea.Cambia("GAALMNOM_COD", p_gaalmnom_cod, p_gaalmnom_cod_sn);
+        l_linea.Cambia("C_UNI1", p_c_uni1, p_c_uni1_sn);
+        l_linea.Cambia("PR_PRECIO", p_pr_precio, p_pr_precio_sn);
+        l_linea.Cambia("F_ENTRPREV", Fecha(p_f_entrprev), p_f_entrprev_sn);
+        l_linea.Cambia("PJ_DTOMED", p_pj_dtomed, p_pj_dtomed_sn);
     }
 
     public static void BORRA_GGOFELIN(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, string p_ggofetip_cod, int p_n_ofe,
@@ -317,16 +317,16 @@ public static partial class Cs_b2x_pkg
     {
         var l_cabecera = Revision(p_transaccion, p_empgrupo_cod, p_emp_cod, p_lado, p_ggofetip_cod, p_n_ofe, p_n_revision);
         var l_direccion = p_transaccion.DeLasCabeceras("DOCDIR", [l_cabecera]).Donde("TIPO", p_tipo).Single();
-        Cambia(l_direccion, "RSOCDIR_COD", p_rsocdir_cod, p_rsocdir_cod_sn);
-        Cambia(l_direccion, "DIR", p_dir, p_dir_sn);
-        Cambia(l_direccion, "COD_POSTAL", p_cod_postal, p_cod_postal_sn);
-        Cambia(l_direccion, "POBLAC_COD", p_poblac_cod, p_poblac_cod_sn);
-        Cambia(l_direccion, "POBLAC_NOM", p_poblac_nom, p_poblac_nom_sn);
-        Cambia(l_direccion, "PROVI_COD", p_provi_cod, p_provi_cod_sn);
-        Cambia(l_direccion, "PAISES_COD", p_paises_cod, p_paises_cod_sn);
-        Cambia(l_direccion, "TELEFONO", p_telefono, p_telefono_sn);
-        Cambia(l_direccion, "EMAIL", p_email, p_email_sn);
-        Cambia(l_direccion, "TELEFAX", p_telefax, p_telefax_sn);
+        l_direccion.Cambia("RSOCDIR_COD", p_rsocdir_cod, p_rsocdir_cod_sn);
+        l_direccion.Cambia("DIR", p_dir, p_dir_sn);
+        l_direccion.Cambia("COD_POSTAL", p_cod_postal, p_cod_postal_sn);
+        l_direccion.Cambia("POBLAC_COD", p_poblac_cod, p_poblac_cod_sn);
+        l_direccion.Cambia("POBLAC_NOM", p_poblac_nom, p_poblac_nom_sn);
+        l_direccion.Cambia("PROVI_COD", p_provi_cod, p_provi_cod_sn);
+        l_direccion.Cambia("PAISES_COD", p_paises_cod, p_paises_cod_sn);
+        l_direccion.Cambia("TELEFONO", p_telefono, p_telefono_sn);
+        l_direccion.Cambia("EMAIL", p_email, p_email_sn);
+        l_direccion.Cambia("TELEFAX", p_telefax, p_telefax_sn);
     }
 
     private static Fila Revision(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, string p_ggofetip_cod, int p_n_ofe, int p_n_revision)
@@ -391,12 +391,6 @@ public static partial class Cs_b2x_pkg
 
     private static bool EsDeLaOferta(this Fila p_revision, Fila p_otra)
         => new[] { "LADO", "DOCUM", "DOCTIP", "NUMERO" }.All(c => Equals(p_revision.Valor(c), p_otra.Valor(c)));
-
-    private static void Cambia(Fila p_fila, string p_columna, object? p_valor, string p_sn)
-    {
-        if (p_sn == "S")
-            p_fila[p_columna] = p_valor;
-    }
 
     private static string? Fecha(DateTime? p_fecha) => p_fecha?.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 }

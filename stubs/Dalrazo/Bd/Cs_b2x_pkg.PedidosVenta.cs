@@ -59,7 +59,7 @@ public static partial class Cs_b2x_pkg
                 ["RSOCDIR_ENV"] = p_transaccion.DireccionesDeCliente(p_lado, p_ggclipr_cod).Donde("TIPO", "ENV").FirstOrDefault()?.Valor("RSOCDIR_COD"),
                 ["RSOCDIR_FAC"] = p_transaccion.DireccionesDeCliente(p_lado, p_ggclipr_cod).Donde("TIPO", "FAC").FirstOrDefault()?.Valor("RSOCDIR_COD"),
                 ["GGESTADO_COD"] = l_tipo?.Valor("GGESTADO_COD"),
-                ["GGESTADO_DES"] = p_transaccion.DescripcionDePedido("ESTADOS", p_lado, l_tipo?.Valor("GGESTADO_COD"))
+                ["GGESTADO_DES"] = p_transaccion.DescripcionDeDocumento("ESTADOS", p_lado, "PED", l_tipo?.Valor("GGESTADO_COD"))
             }.ConMoneda(p_transaccion, l_cliente.Valor("MONEDAS_COD")))
            .Resultado<IDAME_PEDCAB_DATOS_DEF>(null);
 
@@ -138,9 +138,9 @@ public static partial class Cs_b2x_pkg
         string? p_su_ref_ped, string? p_su_ref_ped_ori, string p_su_ref_ped_sn,
         string? p_comentario, string? p_comentario_ori, string p_comentario_sn)
         => p_transaccion.CabeceraDePedido(p_empgrupo_cod, p_emp_cod, p_lado, p_ggpedtip_cod, p_n_pedido)
-            .CambiaSiS("GGESTADO_COD", p_ggestado_cod, p_ggestado_cod_sn).CambiaSiS("GGMENVIO_COD", p_ggmenvio_cod, p_ggmenvio_cod_sn)
-            .CambiaSiS("PORTPAG", p_portpag, p_portpag_sn).CambiaSiS("ATTE", p_atte, p_atte_sn)
-            .CambiaSiS("SU_REF", p_su_ref_ped, p_su_ref_ped_sn).CambiaSiS("COMENTARIO", p_comentario, p_comentario_sn);
+            .Cambia("GGESTADO_COD", p_ggestado_cod, p_ggestado_cod_sn).Cambia("GGMENVIO_COD", p_ggmenvio_cod, p_ggmenvio_cod_sn)
+            .Cambia("PORTPAG", p_portpag, p_portpag_sn).Cambia("ATTE", p_atte, p_atte_sn)
+            .Cambia("SU_REF", p_su_ref_ped, p_su_ref_ped_sn).Cambia("COMENTARIO", p_comentario, p_comentario_sn);
 
     /// <summary>
     /// Removes the order with its lines, addresses, footer and due dates.
@@ -239,10 +239,10 @@ public static partial class Cs_b2x_pkg
         string? p_gaalmnom_cod, string? p_gaalmnom_cod_ori, string p_gaalmnom_cod_sn,
         decimal? p_pj_dtomed, decimal? p_pj_dtomed_ori, string p_pj_dtomed_sn)
         => p_transaccion.LineaDePedido(p_empgrupo_cod, p_emp_cod, p_lado, p_ggpedtip_cod, p_n_pedido, p_n_lin)
-            .CambiaSiS("MOTIVO", p_motivo, p_motivo_sn).CambiaSiS("GAART_COD", p_gaart_cod, p_gaart_cod_sn)
-            .CambiaSiS("DESCRIP", p_descrip, p_descrip_sn).CambiaSiS("F_ENTRPREV", p_f_entrprev, p_f_entrprev_sn)
-            .CambiaSiS("C_UNI1", p_c_uni1, p_c_uni1_sn).CambiaSiS("PR_PRECIO", p_pr_precio, p_pr_precio_sn)
-            .CambiaSiS("GAALMNOM_COD", p_gaalmnom_cod, p_gaalmnom_cod_sn).CambiaSiS("PJ_DTOMED", p_pj_dtomed, p_pj_dtomed_sn);
+            .Cambia("MOTIVO", p_motivo, p_motivo_sn).Cambia("GAART_COD", p_gaart_cod, p_gaart_cod_sn)
+            .Cambia("DESCRIP", p_descrip, p_descrip_sn).Cambia("F_ENTRPREV", p_f_entrprev, p_f_entrprev_sn)
+            .Cambia("C_UNI1", p_c_uni1, p_c_uni1_sn).Cambia("PR_PRECIO", p_pr_precio, p_pr_precio_sn)
+            .Cambia("GAALMNOM_COD", p_gaalmnom_cod, p_gaalmnom_cod_sn).Cambia("PJ_DTOMED", p_pj_dtomed, p_pj_dtomed_sn);
 
     public static void BORRA_GGPEDLIN(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, string p_ggpedtip_cod, int p_n_pedido,
         int p_n_lin, string? p_idioma)
@@ -267,11 +267,11 @@ public static partial class Cs_b2x_pkg
         var l_cabecera = p_transaccion.CabeceraDePedido(p_empgrupo_cod, p_emp_cod, p_lado, p_ggpedtip_cod, p_n_pedido);
         (p_transaccion.Tabla("DOCDIR").Where(d => d.EsDe(l_cabecera)).Donde("TIPO", p_tipo).FirstOrDefault()
                 ?? throw new KeyNotFoundException($"DOCDIR {p_ggpedtip_cod}/{p_n_pedido}/{p_tipo}"))
-            .CambiaSiS("RSOCDIR_COD", p_rsocdir_cod, p_rsocdir_cod_sn).CambiaSiS("DIR", p_dir, p_dir_sn)
-            .CambiaSiS("COD_POSTAL", p_cod_postal, p_cod_postal_sn).CambiaSiS("POBLAC_COD", p_poblac_cod, p_poblac_cod_sn)
-            .CambiaSiS("POBLAC_NOM", p_poblac_nom, p_poblac_nom_sn).CambiaSiS("PROVI_COD", p_provi_cod, p_provi_cod_sn)
-            .CambiaSiS("PAISES_COD", p_paises_cod, p_paises_cod_sn).CambiaSiS("TELEFONO", p_telefono, p_telefono_sn)
-            .CambiaSiS("EMAIL", p_email, p_email_sn).CambiaSiS("TELEFAX", p_telefax, p_telefax_sn);
+            .Cambia("RSOCDIR_COD", p_rsocdir_cod, p_rsocdir_cod_sn).Cambia("DIR", p_dir, p_dir_sn)
+            .Cambia("COD_POSTAL", p_cod_postal, p_cod_postal_sn).Cambia("POBLAC_COD", p_poblac_cod, p_poblac_cod_sn)
+            .Cambia("POBLAC_NOM", p_poblac_nom, p_poblac_nom_sn).Cambia("PROVI_COD", p_provi_cod, p_provi_cod_sn)
+            .Cambia("PAISES_COD", p_paises_cod, p_paises_cod_sn).Cambia("TELEFONO", p_telefono, p_telefono_sn)
+            .Cambia("EMAIL", p_email, p_email_sn).Cambia("TELEFAX", p_telefax, p_telefax_sn);
     }
 
     private static IEnumerable<Fila> DireccionesDeCliente(this IDbTransaction p_transaccion, string p_lado, int p_ggclipr_cod)
@@ -297,9 +297,6 @@ public static partial class Cs_b2x_pkg
     private static Fila? TipoDePedido(this IDbTransaction p_transaccion, object? p_lado, object? p_ggpedtip_cod)
         => p_ggpedtip_cod is null ? null : p_transaccion.Tabla("TIPOSDOC").Donde("LADO", p_lado).Donde("DOCUM", "PED").Donde("COD", p_ggpedtip_cod).FirstOrDefault();
 
-    private static object? DescripcionDePedido(this IDbTransaction p_transaccion, string p_tabla, object? p_lado, object? p_cod)
-        => p_cod is null ? null : p_transaccion.Tabla(p_tabla).Donde("LADO", p_lado).Donde("DOCUM", "PED").Donde("COD", p_cod).FirstOrDefault()?.Valor("DESCRIP");
-
     /// <summary>
     /// An order header as the lists show it: its columns under the order's names, with the names of
     /// its type, customer, agent, state, shipping mode, business name and currency, and its amounts.
@@ -316,7 +313,7 @@ public static partial class Cs_b2x_pkg
         l_fila["IMPORTE_IMPU"] = l_fila.Valor("IMPORTE_IMPUESTO");
         l_fila["GGCLIPR_NOM"] = l_cliente?.Valor("GGCLIPR_NOM");
         l_fila["GVAGENTE_DES"] = p_transaccion.Maestro("AGENTES", "GVAGENTE_COD", p_cabecera.Valor("GVAGENTE_COD"))?.Valor("GVAGENTE_NOM");
-        l_fila["GGESTADO_DES"] = p_transaccion.DescripcionDePedido("ESTADOS", p_cabecera.Valor("LADO"), p_cabecera.Valor("GGESTADO_COD"));
+        l_fila["GGESTADO_DES"] = p_transaccion.DescripcionDeDocumento("ESTADOS", p_cabecera.Valor("LADO"), "PED", p_cabecera.Valor("GGESTADO_COD"));
         l_fila["GGMENVIO_DES"] = p_transaccion.Maestro("GGMENVIO", "COD", p_cabecera.Valor("GGMENVIO_COD"))?.Valor("DESCRIP");
         l_fila["RSOCIAL_NOM"] = p_transaccion.Maestro("RSOCIAL", "RSOCIAL_COD", p_cabecera.Valor("RSOCIAL_COD"))?.Valor("RSOCIAL_NOM");
         for (var l_i = 1; l_i <= 3; l_i++)
@@ -338,12 +335,5 @@ public static partial class Cs_b2x_pkg
             ["F_ENTRPREV"] = p_f_entrprev ?? l_cabecera.FechaDePedido(), ["MOTIVO"] = p_motivo, ["HIST_SN"] = "N"
         });
         return l_n_lin;
-    }
-
-    private static Fila CambiaSiS(this Fila p_fila, string p_columna, object? p_valor, string p_sn)
-    {
-        if (p_sn == "S")
-            p_fila[p_columna] = p_valor;
-        return p_fila;
     }
 }

@@ -24,7 +24,7 @@ public static class DocumentosEnMemoria
     /// Whether the row belongs to the same document as the header.
     /// </summary>
     public static bool EsDe(this Fila p_fila, Fila p_cabecera)
-        => Claves.All(c => Llamadas.OpcionesDeLlamada.Iguales(p_fila.Valor(c) ?? 0m, Convert.ToString(p_cabecera.Valor(c) ?? 0m, System.Globalization.CultureInfo.InvariantCulture)));
+        => Claves.All(c => TablasEnMemoria.Igual(p_fila.Valor(c) ?? 0m, p_cabecera.Valor(c) ?? 0m));
 
     /// <summary>
     /// A new row with the document keys of the header.

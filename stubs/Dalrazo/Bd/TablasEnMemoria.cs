@@ -23,7 +23,13 @@ public static class TablasEnMemoria
     /// The rows whose column equals the value; a null value does not narrow.
     /// </summary>
     public static IEnumerable<Fila> Donde(this IEnumerable<Fila> p_filas, string p_columna, object? p_valor)
-        => p_valor is null ? p_filas : p_filas.Where(f => OpcionesDeLlamada.Iguales(f.Valor(p_columna), Convert.ToString(p_valor, System.Globalization.CultureInfo.InvariantCulture)));
+        => p_valor is null ? p_filas : p_filas.Where(f => Igual(f.Valor(p_columna), p_valor));
+
+    /// <summary>
+    /// Whether a column value equals another value, read as the same number, date or text.
+    /// </summary>
+    public static bool Igual(object? p_valor, object? p_otro)
+        => OpcionesDeLlamada.Iguales(p_valor, Convert.ToString(p_otro, System.Globalization.CultureInfo.InvariantCulture));
 
     /// <summary>
     /// The next free number of a column: one more than its highest value.
