@@ -77,11 +77,14 @@ public class PruebasDeClientes
         l_clientes.CreaContacto("G1", 1001, "LOG", "Eva Sol", "611", "eva@norte.es");
         l_clientes.ActualizaContacto("G1", 1001, "LOG", "Eva Sol", [Op("test", "/telefono", "611"), Op("replace", "/telefono", "622"), Op("test", "/email", "eva@norte.es")]);
         Assert.Equal(new Contacto("LOG", "Eva Sol", "622", "eva@norte.es"), l_clientes.DameContacto("G1", 1001, "LOG", "Eva Sol"));
-        Assert.Equal(VerificacionCliente.Correcto, l_clientes.VerificaContacto("G1", 1001, "LOG", "Eva Sol"));
-
-        l_clientes.BorraContacto("G1", 1001, "LOG", "Eva Sol");
+        l_clientes.ActualizaContacto("G1", 1001, "LOG", "Eva Sol", [Op("replace", "/nombre", "Rosa Vidal Soler")]);
         Assert.Null(l_clientes.DameContacto("G1", 1001, "LOG", "Eva Sol"));
-        Assert.Equal(VerificacionCliente.NoVisible_cliMaster, l_clientes.VerificaContacto("G1", 1001, "LOG", "Eva Sol"));
+        Assert.Equal(new Contacto("LOG", "Rosa Vidal Soler", "622", "eva@norte.es"), l_clientes.DameContacto("G1", 1001, "LOG", "Rosa Vidal Soler"));
+        Assert.Equal(VerificacionCliente.Correcto, l_clientes.VerificaContacto("G1", 1001, "LOG", "Rosa Vidal Soler"));
+
+        l_clientes.BorraContacto("G1", 1001, "LOG", "Rosa Vidal Soler");
+        Assert.Null(l_clientes.DameContacto("G1", 1001, "LOG", "Rosa Vidal Soler"));
+        Assert.Equal(VerificacionCliente.NoVisible_cliMaster, l_clientes.VerificaContacto("G1", 1001, "LOG", "Rosa Vidal Soler"));
         Assert.Throws<NotSupportedException>(() => l_clientes.VerificaContacto("G1", 9999, "COM", "Ana Martín"));
     }
 

@@ -33,7 +33,7 @@ public class PruebasDeFiltros
     }
 
     [Fact]
-    public void Extrae_da_si_esta_el_valor_nuevo_y_el_original_de_test()
+    public void Extrae_da_si_esta_el_original_de_test_y_el_valor_nuevo()
     {
         JsonElement Json(object p_valor) => JsonSerializer.SerializeToElement(p_valor);
         var l_operaciones = new[]
@@ -44,8 +44,8 @@ public class PruebasDeFiltros
             new JsonPatchOperacion("remove", "/su_ref")
         };
 
-        Assert.Equal((true, 5m, 2m), JsonPatch.Extrae<decimal?>(l_operaciones, "/c_uni1"));
-        Assert.Equal((true, "hola", null), JsonPatch.Extrae<string>(l_operaciones, "/comentario"));
+        Assert.Equal((true, 2m, 5m), JsonPatch.Extrae<decimal?>(l_operaciones, "/c_uni1"));
+        Assert.Equal((true, null, "hola"), JsonPatch.Extrae<string>(l_operaciones, "/comentario"));
         Assert.Equal((true, null, null), JsonPatch.Extrae<string>(l_operaciones, "/su_ref"));
         Assert.Equal((false, null, null), JsonPatch.Extrae<string>(l_operaciones, "/atte"));
     }

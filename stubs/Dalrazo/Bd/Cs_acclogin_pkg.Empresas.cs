@@ -49,10 +49,10 @@ public static partial class Cs_acclogin_pkg
     /// Changes the fields flagged "S" to their new value, as far as the requester's profile allows.
     /// </summary>
     public static void MODIFICAUSUARIO(IDbTransaction p_transaccion, string? p_email, string? p_modulo, string? p_perfil,
-        string? p_tip_user_ant, string? p_tip_user, string? p_tip_user_sn,
-        string? p_empgrupo_cod_ant, string? p_empgrupo_cod, string? p_empgrupo_cod_sn,
-        string? p_emp_cod_ant, string? p_emp_cod, string? p_emp_cod_sn,
-        string? p_xxx_cod_ant, string? p_xxx_cod, string? p_xxx_cod_sn)
+        string? p_tip_user, string? p_tip_user_ant, string? p_tip_user_sn,
+        string? p_empgrupo_cod, string? p_empgrupo_cod_ant, string? p_empgrupo_cod_sn,
+        string? p_emp_cod, string? p_emp_cod_ant, string? p_emp_cod_sn,
+        string? p_xxx_cod, string? p_xxx_cod_ant, string? p_xxx_cod_sn)
     {
         foreach (var l_usuario in Usuarios(p_transaccion, p_email, p_modulo))
         {
@@ -67,8 +67,8 @@ public static partial class Cs_acclogin_pkg
     /// The user's own change of company group and company, as far as the profile allows.
     /// </summary>
     public static void MODIFICAYO(IDbTransaction p_transaccion, string? p_email, string? p_modulo, string? p_perfil,
-        string? p_empgrupo_cod_ant, string? p_empgrupo_cod, string? p_empgrupo_cod_sn,
-        string? p_emp_cod_ant, string? p_emp_cod, string? p_emp_cod_sn)
+        string? p_empgrupo_cod, string? p_empgrupo_cod_ant, string? p_empgrupo_cod_sn,
+        string? p_emp_cod, string? p_emp_cod_ant, string? p_emp_cod_sn)
     {
         foreach (var l_usuario in Usuarios(p_transaccion, p_email, p_modulo))
         {

@@ -116,7 +116,7 @@ public static partial class Cs_b2x_pkg
         });
     }
 
-    public static void MODIF_OFELIN_CARRITO(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, int? p_ggclipr_cod, int p_n_item, decimal? p_c_uni1_ori, decimal? p_c_uni1, string p_c_uni1_sn, string p_idioma)
+    public static void MODIF_OFELIN_CARRITO(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, int? p_ggclipr_cod, int p_n_item, decimal? p_c_uni1, decimal? p_c_uni1_ori, string p_c_uni1_sn, string p_idioma)
     {
         if (p_c_uni1_sn == "S")
             foreach (var l_linea in Carrito(p_transaccion, "CARRLIN", p_empgrupo_cod, p_emp_cod, p_lado, p_ggclipr_cod).Donde("N_ITEM", p_n_item))

@@ -63,16 +63,16 @@ public static partial class Cs_b2x_pkg
     /// business name's main address; the condition fields on the (new) default condition.
     /// </summary>
     public static void MODIFICA_CLIENTE(IDbTransaction p_transaccion, string? p_empgrupo_cod, string? p_emp_cod, string? p_lado, int? p_ggclipr_cod, string? p_idioma,
-        string? p_ggclipr_nom_ant, string? p_ggclipr_nom, string? p_ggclipr_nom_sn, string? p_web_ant, string? p_web, string? p_web_sn,
-        string? p_monedas_cod_ant, string? p_monedas_cod, string? p_monedas_cod_sn, string? p_idiomas_cod_ant, string? p_idiomas_cod, string? p_idiomas_cod_sn,
-        string? p_dir_ant, string? p_dir, string? p_dir_sn, string? p_poblac_cod_ant, string? p_poblac_cod, string? p_poblac_cod_sn,
-        string? p_poblac_nom_ant, string? p_poblac_nom, string? p_poblac_nom_sn, string? p_cod_postal_ant, string? p_cod_postal, string? p_cod_postal_sn,
-        string? p_provi_cod_ant, string? p_provi_cod, string? p_provi_cod_sn, string? p_paises_cod_ant, string? p_paises_cod, string? p_paises_cod_sn,
-        string? p_telefonos_ant, string? p_telefonos, string? p_telefonos_sn, string? p_email_ant, string? p_email, string? p_email_sn,
-        string? p_rsoccondi_def_ant, string? p_rsoccondi_def, string? p_rsoccondi_def_sn, string? p_descrip_ant, string? p_descrip, string? p_descrip_sn,
-        string? p_fpago_cod_ant, string? p_fpago_cod, string? p_fpago_cod_sn, int? p_diapag1_ant, int? p_diapag1, string? p_diapag1_sn,
-        int? p_diapag2_ant, int? p_diapag2, string? p_diapag2_sn, int? p_diapag3_ant, int? p_diapag3, string? p_diapag3_sn,
-        int? p_diapag4_ant, int? p_diapag4, string? p_diapag4_sn, string? p_fin_mes_sn_ant, string? p_fin_mes_sn, string? p_fin_mes_sn_sn)
+        string? p_ggclipr_nom, string? p_ggclipr_nom_ant, string? p_ggclipr_nom_sn, string? p_web, string? p_web_ant, string? p_web_sn,
+        string? p_monedas_cod, string? p_monedas_cod_ant, string? p_monedas_cod_sn, string? p_idiomas_cod, string? p_idiomas_cod_ant, string? p_idiomas_cod_sn,
+        string? p_dir, string? p_dir_ant, string? p_dir_sn, string? p_poblac_cod, string? p_poblac_cod_ant, string? p_poblac_cod_sn,
+        string? p_poblac_nom, string? p_poblac_nom_ant, string? p_poblac_nom_sn, string? p_cod_postal, string? p_cod_postal_ant, string? p_cod_postal_sn,
+        string? p_provi_cod, string? p_provi_cod_ant, string? p_provi_cod_sn, string? p_paises_cod, string? p_paises_cod_ant, string? p_paises_cod_sn,
+        string? p_telefonos, string? p_telefonos_ant, string? p_telefonos_sn, string? p_email, string? p_email_ant, string? p_email_sn,
+        string? p_rsoccondi_def, string? p_rsoccondi_def_ant, string? p_rsoccondi_def_sn, string? p_descrip, string? p_descrip_ant, string? p_descrip_sn,
+        string? p_fpago_cod, string? p_fpago_cod_ant, string? p_fpago_cod_sn, int? p_diapag1, int? p_diapag1_ant, string? p_diapag1_sn,
+        int? p_diapag2, int? p_diapag2_ant, string? p_diapag2_sn, int? p_diapag3, int? p_diapag3_ant, string? p_diapag3_sn,
+        int? p_diapag4, int? p_diapag4_ant, string? p_diapag4_sn, string? p_fin_mes_sn, string? p_fin_mes_sn_ant, string? p_fin_mes_sn_sn)
     {
         var l_clipr = p_transaccion.Clipr(p_empgrupo_cod, p_lado, p_ggclipr_cod).Donde("EMP_COD", p_emp_cod).FirstOrDefault();
         if (l_clipr is null)
@@ -134,8 +134,8 @@ public static partial class Cs_b2x_pkg
     /// of each field whose flag is "S".
     /// </summary>
     public static void MODIFICAR_CONTACTO(IDbTransaction p_transaccion, string? p_empgrupo_cod, string? p_lado, int? p_ggclipr_cod, string? p_idioma, string? p_contactip_cod,
-        string? p_nombre_ant, string? p_nombre, string? p_nombre_sn, string? p_telefono_ant, string? p_telefono, string? p_telefono_sn,
-        string? p_email_ant, string? p_email, string? p_email_sn)
+        string? p_nombre, string? p_nombre_ant, string? p_nombre_sn, string? p_telefono, string? p_telefono_ant, string? p_telefono_sn,
+        string? p_email, string? p_email_ant, string? p_email_sn)
     {
         var l_contacto = p_transaccion.ContactoDe(p_empgrupo_cod, p_lado, p_ggclipr_cod, p_contactip_cod, p_nombre_ant ?? p_nombre).FirstOrDefault();
         CambiaCli(l_contacto, ("NOMBRE", p_nombre, p_nombre_sn), ("TELEFONO", p_telefono, p_telefono_sn), ("EMAIL", p_email, p_email_sn));
@@ -171,11 +171,11 @@ public static partial class Cs_b2x_pkg
         });
 
     public static void MODIFICAR_DIRECCION(IDbTransaction p_transaccion, string? p_empgrupo_cod, string? p_lado, int? p_ggclipr_cod, string? p_idioma, string? p_tipo,
-        string? p_rsocdir_cod_ant, string? p_rsocdir_cod, string? p_rsocdir_cod_sn, string? p_dir_ant, string? p_dir, string? p_dir_sn,
-        string? p_cod_postal_ant, string? p_cod_postal, string? p_cod_postal_sn, string? p_poblac_cod_ant, string? p_poblac_cod, string? p_poblac_cod_sn,
-        string? p_poblac_nom_ant, string? p_poblac_nom, string? p_poblac_nom_sn, string? p_provi_cod_ant, string? p_provi_cod, string? p_provi_cod_sn,
-        string? p_paises_cod_ant, string? p_paises_cod, string? p_paises_cod_sn, string? p_telefono_ant, string? p_telefono, string? p_telefono_sn,
-        string? p_email_ant, string? p_email, string? p_email_sn, string? p_telefax_ant, string? p_telefax, string? p_telefax_sn)
+        string? p_rsocdir_cod, string? p_rsocdir_cod_ant, string? p_rsocdir_cod_sn, string? p_dir, string? p_dir_ant, string? p_dir_sn,
+        string? p_cod_postal, string? p_cod_postal_ant, string? p_cod_postal_sn, string? p_poblac_cod, string? p_poblac_cod_ant, string? p_poblac_cod_sn,
+        string? p_poblac_nom, string? p_poblac_nom_ant, string? p_poblac_nom_sn, string? p_provi_cod, string? p_provi_cod_ant, string? p_provi_cod_sn,
+        string? p_paises_cod, string? p_paises_cod_ant, string? p_paises_cod_sn, string? p_telefono, string? p_telefono_ant, string? p_telefono_sn,
+        string? p_email, string? p_email_ant, string? p_email_sn, string? p_telefax, string? p_telefax_ant, string? p_telefax_sn)
     {
         var l_direccion = p_transaccion.DeClipr("DIRECCIONES", p_empgrupo_cod, p_lado, p_ggclipr_cod, null, null).Donde("TIPO", p_tipo ?? string.Empty).FirstOrDefault();
         CambiaCli(l_direccion, ("RSOCDIR_COD", p_rsocdir_cod, p_rsocdir_cod_sn), ("DIR", p_dir, p_dir_sn), ("COD_POSTAL", p_cod_postal, p_cod_postal_sn),
@@ -210,7 +210,7 @@ public static partial class Cs_b2x_pkg
     /// has none of that type).
     /// </summary>
     public static void MODIFICAR_OBSCLI(IDbTransaction p_transaccion, string? p_empgrupo_cod, string? p_lado, int? p_ggclipr_cod, string? p_idioma, string? p_ggobstip_cod,
-        string? p_comentario_ant, string? p_comentario, string? p_comentario_sn)
+        string? p_comentario, string? p_comentario_ant, string? p_comentario_sn)
     {
         if (p_comentario_sn != "S")
             return;

@@ -95,9 +95,9 @@ public static partial class Cs_b2x_pkg
     /// Changes the header fields whose flag is "S" to their new value.
     /// </summary>
     public static void MODIFICA_OFECAB(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, string p_ggofetip_cod, int p_n_ofe,
-        int p_n_revision, string p_idioma, string? p_ggestado_cod_ori, string? p_ggestado_cod, string p_ggestado_cod_sn, string? p_su_ref_ofe_ori,
-        string? p_su_ref_ofe, string p_su_ref_ofe_sn, string? p_comentario_ori, string? p_comentario, string p_comentario_sn, string? p_portpag_ori,
-        string? p_portpag, string p_portpag_sn)
+        int p_n_revision, string p_idioma, string? p_ggestado_cod, string? p_ggestado_cod_ori, string p_ggestado_cod_sn, string? p_su_ref_ofe,
+        string? p_su_ref_ofe_ori, string p_su_ref_ofe_sn, string? p_comentario, string? p_comentario_ori, string p_comentario_sn, string? p_portpag,
+        string? p_portpag_ori, string p_portpag_sn)
     {
         var l_cabecera = Revision(p_transaccion, p_empgrupo_cod, p_emp_cod, p_lado, p_ggofetip_cod, p_n_ofe, p_n_revision);
         l_cabecera.Cambia("GGESTADO_COD", p_ggestado_cod, p_ggestado_cod_sn);
@@ -205,7 +205,7 @@ public static partial class Cs_b2x_pkg
     }
 
     public static void MODIFICA_CAPITULO(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, string p_ggofetip_cod, int p_n_ofe,
-        int p_n_revision, int p_capitulo, string p_idioma, string? p_descrip_ori, string? p_descrip, string p_descrip_sn)
+        int p_n_revision, int p_capitulo, string p_idioma, string? p_descrip, string? p_descrip_ori, string p_descrip_sn)
     {
         var l_cabecera = Revision(p_transaccion, p_empgrupo_cod, p_emp_cod, p_lado, p_ggofetip_cod, p_n_ofe, p_n_revision);
         foreach (var l_capitulo in p_transaccion.DeLasCabeceras("DOCCAP", [l_cabecera]).Donde("CAPITULO", p_capitulo))
@@ -259,10 +259,10 @@ public static partial class Cs_b2x_pkg
     /// </summary>
     public static void MODIFICA_GGOFELIN(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, string p_ggofetip_cod, int p_n_ofe,
         int p_capitulo, int p_n_revision, int p_n_lin, string p_idioma,
-        string? p_motivo_ori, string? p_motivo, string p_motivo_sn, string? p_gaart_cod_ori, string? p_gaart_cod, string p_gaart_cod_sn,
-        string? p_descrip_ori, string? p_descrip, string p_descrip_sn, string? p_gaalmnom_cod_ori, string? p_gaalmnom_cod, string p_gaalmnom_cod_sn,
-        decimal? p_c_uni1_ori, decimal? p_c_uni1, string p_c_uni1_sn, decimal? p_pr_precio_ori, decimal? p_pr_precio, string p_pr_precio_sn,
-        DateTime? p_f_entrprev_ori, DateTime? p_f_entrprev, string p_f_entrprev_sn, decimal? p_pj_dtomed_ori, decimal? p_pj_dtomed, string p_pj_dtomed_sn)
+        string? p_motivo, string? p_motivo_ori, string p_motivo_sn, string? p_gaart_cod, string? p_gaart_cod_ori, string p_gaart_cod_sn,
+        string? p_descrip, string? p_descrip_ori, string p_descrip_sn, string? p_gaalmnom_cod, string? p_gaalmnom_cod_ori, string p_gaalmnom_cod_sn,
+        decimal? p_c_uni1, decimal? p_c_uni1_ori, string p_c_uni1_sn, decimal? p_pr_precio, decimal? p_pr_precio_ori, string p_pr_precio_sn,
+        DateTime? p_f_entrprev, DateTime? p_f_entrprev_ori, string p_f_entrprev_sn, decimal? p_pj_dtomed, decimal? p_pj_dtomed_ori, string p_pj_dtomed_sn)
     {
         var l_linea = Linea(p_transaccion, p_empgrupo_cod, p_emp_cod, p_lado, p_ggofetip_cod, p_n_ofe, p_n_revision, p_capitulo, p_n_lin);
         l_linea.Cambia("MOTIVO", p_motivo, p_motivo_sn);
@@ -309,11 +309,11 @@ public static partial class Cs_b2x_pkg
     /// </summary>
     public static void MODIFICA_DIROFE(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, string p_ggofetip_cod, int p_n_ofe,
         int p_n_revision, string p_tipo, string p_idioma,
-        string? p_rsocdir_cod_ori, string? p_rsocdir_cod, string p_rsocdir_cod_sn, string? p_dir_ori, string? p_dir, string p_dir_sn,
-        string? p_cod_postal_ori, string? p_cod_postal, string p_cod_postal_sn, string? p_poblac_cod_ori, string? p_poblac_cod, string p_poblac_cod_sn,
-        string? p_poblac_nom_ori, string? p_poblac_nom, string p_poblac_nom_sn, string? p_provi_cod_ori, string? p_provi_cod, string p_provi_cod_sn,
-        string? p_paises_cod_ori, string? p_paises_cod, string p_paises_cod_sn, string? p_telefono_ori, string? p_telefono, string p_telefono_sn,
-        string? p_email_ori, string? p_email, string p_email_sn, string? p_telefax_ori, string? p_telefax, string p_telefax_sn)
+        string? p_rsocdir_cod, string? p_rsocdir_cod_ori, string p_rsocdir_cod_sn, string? p_dir, string? p_dir_ori, string p_dir_sn,
+        string? p_cod_postal, string? p_cod_postal_ori, string p_cod_postal_sn, string? p_poblac_cod, string? p_poblac_cod_ori, string p_poblac_cod_sn,
+        string? p_poblac_nom, string? p_poblac_nom_ori, string p_poblac_nom_sn, string? p_provi_cod, string? p_provi_cod_ori, string p_provi_cod_sn,
+        string? p_paises_cod, string? p_paises_cod_ori, string p_paises_cod_sn, string? p_telefono, string? p_telefono_ori, string p_telefono_sn,
+        string? p_email, string? p_email_ori, string p_email_sn, string? p_telefax, string? p_telefax_ori, string p_telefax_sn)
     {
         var l_cabecera = Revision(p_transaccion, p_empgrupo_cod, p_emp_cod, p_lado, p_ggofetip_cod, p_n_ofe, p_n_revision);
         var l_direccion = p_transaccion.DeLasCabeceras("DOCDIR", [l_cabecera]).Donde("TIPO", p_tipo).Single();
