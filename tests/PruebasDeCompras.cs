@@ -54,7 +54,7 @@ public class PruebasDeCompras
     }
 
     /// <summary>
-    /// Codes: 0 the user's open note, 1 another customer's (AV 3), 2 another user's, 3 closed (AV 2).
+    /// Codes: 0 the user's open note, 1 another customer's or agent's (AV 3), 2 another user's, 3 closed (AV 2).
     /// </summary>
     [Fact]
     public void Verifica_albaran_de_venta_por_codigo_y_permiso()
@@ -65,6 +65,7 @@ public class PruebasDeCompras
         Assert.Equal(AV.VerificacionAlbaran.Correcto, l_cliente.VerificaAlbaran("G1", "E1", "AV", 1, AV.Permite.No));
         Assert.Equal(AV.VerificacionAlbaran.NoEncontrado, l_cliente.VerificaAlbaran("G1", "E1", "AV", 3, AV.Permite.Cualquiera));
         Assert.Equal(AV.VerificacionAlbaran.NoEncontrado, l_cliente.VerificaAlbaran("G1", "E1", "AV", 3, AV.Permite.No));
+        Assert.Equal(AV.VerificacionAlbaran.NoEncontrado, Peticiones.Repositorio<IRepositorioDeAlbaranesVenta>(Peticiones.Agente).VerificaAlbaran("G1", "E1", "AV", 3, AV.Permite.No));
         Assert.Equal(AV.VerificacionAlbaran.SinPermisos, l_otro.VerificaAlbaran("G1", "E1", "AV", 1, AV.Permite.Cualquiera));
         Assert.Equal(AV.VerificacionAlbaran.SinPermisos, l_otro.VerificaAlbaran("G1", "E1", "AV", 1, AV.Permite.No));
         Assert.Equal(AV.VerificacionAlbaran.Correcto, l_cliente.VerificaAlbaran("G1", "E1", "AV", 2, AV.Permite.Cualquiera));

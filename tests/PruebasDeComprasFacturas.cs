@@ -102,6 +102,7 @@ public class PruebasDeComprasFacturas
 
         Assert.Equal([1], Peticiones.Repositorio<IRepositorioDePedidosCompra>(Peticiones.Agente).DameListaPedidos("G1", "E1", Todo, null!, null, null).Select(p => p.N_PEDIDO));
         Assert.Equal([2], l_repositorio.DameListaPedidos("G1", "E1", Condicion.Crea("(ggpedtip_cod:'PC')"), new Ordenacion("f_ped", true), 1, 1).Select(p => p.N_PEDIDO));
+        Assert.Empty(Peticiones.Repositorio<IRepositorioDePedidosCompra>(Otro(2001)).DameListaPedidos("G1", "E1", Todo, null!, null, null));
         var l_pedido = l_repositorio.DameFichaPedido("G1", "E1", "PC", 1);
         Assert.Equal(("Pedido de compra", "Suministros Eléctricos", "Luis Pardo", new DateTime(2026, 1, 10), "PED-PROV-1"),
             (l_pedido.GGPEDTIP_DES, l_pedido.GGCLIPR_NOM, l_pedido.GVAGENTE_DES, l_pedido.F_PED, l_pedido.SU_REF_PED));
@@ -109,7 +110,7 @@ public class PruebasDeComprasFacturas
 
         Assert.Equal([1, 2, 3], l_repositorio.DameListaLineas("G1", "E1", "PC", 1, Todo, null!, null, null).Select(l => l.N_LIN));
         var l_linea = l_repositorio.DameFichaLinea("G1", "E1", "PC", 1, 3);
-        Assert.Equal(("A004", 240m, 0m, new DateTime(2026, 2, 15), "Entrega en palés"), (l_linea.GAART_COD, l_linea.IMPORTE, l_linea.C_SERV1, l_linea.F_ENTRPREV, l_linea.OBSER));
+        Assert.Equal(("A004", 240m, 0m, new DateTime(2026, 2, 15), "Entrega en palés", "N"), (l_linea.GAART_COD, l_linea.IMPORTE, l_linea.C_SERV1, l_linea.F_ENTRPREV, l_linea.OBSER, l_linea.HIST_SN));
         Assert.Equal(["ENV", "FAC"], l_repositorio.DameListaDirecciones("G1", "E1", "PC", 1, Todo, new Ordenacion("tipo"), null, null).Select(d => d.TIPO));
         Assert.Equal("Valencia", l_repositorio.DameFichaDeDireccion("G1", "E1", "PC", 1, "FAC").POBLAC_NOM);
         Assert.Equal((932m, 3m, 27.96m), l_repositorio.DameListaDescuentos("G1", "E1", "PC", 1, Todo, null!, null, null).Select(d => (d.Base, d.Pj_dto, d.Importe)).Single());

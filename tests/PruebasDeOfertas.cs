@@ -174,8 +174,11 @@ public class PruebasDeOfertas
     {
         var l_peticion = Peticiones.Abre();
         var l_ofertas = l_peticion.GetRequiredService<IRepositorioDeOfertasVenta>();
-        var l_pedido = l_ofertas.ConfirmaOferta(G, E, "OF", 1, 2, "2", "Conforme");
-        var l_ficha = l_peticion.GetRequiredService<IRepositorioDePedidosVenta>().DameFichaPedido(G, E, l_pedido.Ggpedven_tip, l_pedido.N_pedido);
+        var l_pedido = l_ofertas.ConfirmaOferta(G, E, "OF", 1, 2, "1", "Conforme");
+        var l_pedidos = l_peticion.GetRequiredService<IRepositorioDePedidosVenta>();
+        var l_ficha = l_pedidos.DameFichaPedido(G, E, l_pedido.Ggpedven_tip, l_pedido.N_pedido);
+        Assert.Equal([("ENV", "Calle Mayor 1"), ("FAC", "Calle Mayor 1")], l_pedidos.DameListaDirecciones(G, E, l_pedido.Ggpedven_tip, l_pedido.N_pedido,
+            Condicion.Crea("()"), new Ordenacion("tipo"), null, null).Select(d => (d.Tipo, d.Dir)));
         Assert.Equal(("PV", 1001, 233.2m, "Conforme", "REF-O1"), (l_pedido.Ggpedven_tip, l_ficha.Ggclipr_cod, l_ficha.Importe_lineas, l_ficha.Comentario, l_ficha.Su_ref_ped));
         Assert.Equal("A", l_ofertas.DameFichaOferta(G, E, "OF", 1, 2)!.Ggestado_cod);
         Assert.Equal("PV2", l_ofertas.ConfirmaOferta(G, "E2", "OF2", 1, 1, null, null).Ggpedven_tip);

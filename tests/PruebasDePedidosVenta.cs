@@ -43,6 +43,7 @@ public class PruebasDePedidosVenta
         Assert.Equal((29.40m, 0.59m, 0.29m, 6.11m, 35.21m),
             (l_ficha.Importe_lineas, l_ficha.Importe_dto, l_ficha.Importe_rec, l_ficha.Importe_impu, l_ficha.Importe_total));
         Assert.Null(l_admin.DameFichaPedido("G1", "E1", "PV", 99));
+        Assert.Equal("Pending", Peticiones.Abre(null, "en-GB").GetRequiredService<S>().DameFichaPedido("G1", "E1", "PV", 1).Ggestado_des);
     }
 
     [Fact]
@@ -81,6 +82,7 @@ public class PruebasDePedidosVenta
             [new("A001", null!, "CEN", 3, null, null, null, null!), new("A004", "Destornillador", "NOR", 2, 5, 10, new DateTime(2026, 3, 9), "Oferta")]);
 
         Assert.Equal((l_siguiente, 1001, 10, "R-NUEVO", 12.60m), (l_pedido.N_pedido, l_pedido.Ggclipr_cod, l_pedido.Gvagente_cod, l_pedido.Su_ref_ped, l_pedido.Importe_lineas));
+        Assert.Equal((2.65m, 15.25m), (l_pedido.Importe_impu, l_pedido.Importe_total));
         var l_lineas = l_pedidos.DameListaLineas("G1", "E1", "PV", l_pedido.N_pedido, Todo, new Ordenacion("n_lin"), null, null).ToArray();
         Assert.Equal([(1, 1.2m, new DateTime(2026, 3, 1), "Cable eléctrico 2,5 mm"), (2, 5m, new DateTime(2026, 3, 9), "Destornillador")],
             l_lineas.Select(l => (l.N_lin, l.Pr_precio, l.F_entrprev, l.Descrip)));
@@ -131,7 +133,7 @@ public class PruebasDePedidosVenta
         var l_fijada = l_pedidos.CopiaPedido("G1", "E1", "PV", 1, 1001, new DateTime(2026, 3, 6), RC.RecalculaPreciosYDescuentos.NoRecalcula);
 
         Assert.Equal((1002, 11, new DateTime(2026, 3, 5), "P", 26.00m), (l_recalculada.Ggclipr_cod, l_recalculada.Gvagente_cod, l_recalculada.F_ped, l_recalculada.Ggestado_cod, l_recalculada.Importe_lineas));
-        Assert.Equal(29.40m, l_fijada.Importe_lineas);
+        Assert.Equal((29.40m, 6.11m, 35.21m), (l_fijada.Importe_lineas, l_fijada.Importe_impu, l_fijada.Importe_total));
         Assert.Equal(l_recalculada.N_pedido + 1, l_fijada.N_pedido);
         Assert.Throws<NotSupportedException>(() => l_pedidos.CopiaPedido("G1", "E1", "PV", 1, 1001, DateTime.Today, (RC.RecalculaPreciosYDescuentos)9));
         Assert.All(l_pedidos.DameListaLineas("G1", "E1", "PV", l_fijada.N_pedido, Todo, null!, null, null), l => Assert.Equal((0m, new DateTime(2026, 3, 6)), (l.C_serv1, l.F_entrprev)));

@@ -12,10 +12,10 @@ namespace Dalrazo.Bd;
 public static partial class Cs_b2x_pkg
 {
     public static IEnumerable<IDAME_LISTA_ARTICULOS> DAME_LISTA_ARTICULOS(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_idioma, int? p_ggclipr_cod, int? p_gvagente_cod, string p_tip_imagen, DateTime p_fecha, int p_pagina, string? p_opciones)
-        => Articulos(p_transaccion, p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, p_tip_imagen, p_fecha).Resultado<IDAME_LISTA_ARTICULOS>(p_opciones);
+        => Articulos(p_transaccion, p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, p_tip_imagen, p_fecha, p_idioma).Resultado<IDAME_LISTA_ARTICULOS>(p_opciones);
 
     public static IEnumerable<IDAME_GAART_ACCES> DAME_GAART_ACCES(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, int? p_ggclipr_cod, string p_gaart_cod, string p_idioma, DateTime p_fecha, int p_pagina, string? p_opciones)
-        => Relacionados(p_transaccion, p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, p_gaart_cod, "A", p_fecha)
+        => Relacionados(p_transaccion, p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, p_gaart_cod, "A", p_fecha, p_idioma)
             .Select(a => new Fila(a) { ["DESCRIP"] = a["GAART_DES"], ["PRECIO"] = a["PR_PRECIO"] })
             .Resultado<IDAME_GAART_ACCES>(p_opciones);
 
@@ -23,7 +23,7 @@ public static partial class Cs_b2x_pkg
     /// The articles related to the given one by a relation of the type given (p_tipo).
     /// </summary>
     public static IEnumerable<IDAME_GAART_RELAC> DAME_GAART_RELAC(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, int? p_ggclipr_cod, string p_gaart_cod, string p_tipo, string p_idioma, DateTime p_fecha, int p_pagina, string? p_opciones)
-        => Relacionados(p_transaccion, p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, p_gaart_cod, p_tipo, p_fecha).Resultado<IDAME_GAART_RELAC>(p_opciones);
+        => Relacionados(p_transaccion, p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, p_gaart_cod, p_tipo, p_fecha, p_idioma).Resultado<IDAME_GAART_RELAC>(p_opciones);
 
     public static IEnumerable<IDAME_GAART_IMAGEN> DAME_GAART_IMAGEN(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_gaart_cod, string p_tipo, string p_idioma, string? p_opciones)
         => (Gaart(p_transaccion, p_empgrupo_cod, p_emp_cod).Donde("GAART_COD", p_gaart_cod).Any() ? Imagenes(p_transaccion, p_gaart_cod, p_tipo) : [])
@@ -40,7 +40,7 @@ public static partial class Cs_b2x_pkg
             .Take(p_max_contador).Resultado<IDAME_HIST_PEDIDOS>(null);
 
     public static IEnumerable<IDAME_LISTA_GAARTBUSC> DAME_LISTA_GAARTBUSC(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_idioma, string p_tip_imagen, string? p_opciones)
-        => Articulos(p_transaccion, p_empgrupo_cod, p_emp_cod, null, p_tip_imagen, DateTime.Today).Resultado<IDAME_LISTA_GAARTBUSC>(p_opciones);
+        => Articulos(p_transaccion, p_empgrupo_cod, p_emp_cod, null, p_tip_imagen, DateTime.Today, p_idioma).Resultado<IDAME_LISTA_GAARTBUSC>(p_opciones);
 
     /// <summary>
     /// The classifications under the path p_lista_gaclasif_cod ("code1,code2…", one code a level): the
@@ -59,7 +59,7 @@ public static partial class Cs_b2x_pkg
     /// filter p_opciones_catalogo, then filtered, ordered and paged by p_opciones.
     /// </summary>
     public static IEnumerable<IDAME_LISTA_CATALOGO> DAME_LISTA_CATALOGO(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_idioma, int? p_ggclipr_cod, int? p_gvagente_cod, string p_tip_imagen, DateTime p_fecha, decimal p_cache, string? p_lista_gaclasif, string? p_opciones_catalogo, string? p_opciones)
-        => DelCatalogo(Articulos(p_transaccion, p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, p_tip_imagen, p_fecha), p_lista_gaclasif, p_opciones_catalogo)
+        => DelCatalogo(Articulos(p_transaccion, p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, p_tip_imagen, p_fecha, p_idioma), p_lista_gaclasif, p_opciones_catalogo)
             .Resultado<IDAME_LISTA_CATALOGO>(p_opciones);
 
     /// <summary>
@@ -68,7 +68,7 @@ public static partial class Cs_b2x_pkg
     /// with its description.
     /// </summary>
     public static IEnumerable<IDAME_CLASIFART_CONT_P> DAME_CLASIFART_CONT_P(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_campo, string? p_lista_gaclasif_cod, string? p_opciones_catalogo, string p_idioma, string? p_opciones)
-        => (from l_articulo in DelCatalogo(Articulos(p_transaccion, p_empgrupo_cod, p_emp_cod, null, null, DateTime.Today), p_lista_gaclasif_cod, p_opciones_catalogo)
+        => (from l_articulo in DelCatalogo(Articulos(p_transaccion, p_empgrupo_cod, p_emp_cod, null, null, DateTime.Today, p_idioma), p_lista_gaclasif_cod, p_opciones_catalogo)
             let l_cod = l_articulo.Lee<string>(p_campo)
             where !string.IsNullOrEmpty(l_cod)
             group l_articulo by l_cod into l_grupo
@@ -84,7 +84,7 @@ public static partial class Cs_b2x_pkg
     public static void DAME_CAB_CARRITO(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, int? p_ggclipr_cod, string p_idioma, out string? p_cpago_cod, out string? p_cpago_des, out decimal? p_importe, out decimal? p_imp_portes, out decimal? p_desc_pon, out decimal? p_imp_dto, out string? p_dtocom_cod, out decimal? p_dtocom_des)
     {
         var l_cabecera = Carrito(p_transaccion, "CARRITOS", p_empgrupo_cod, p_emp_cod, p_lado, p_ggclipr_cod).FirstOrDefault() ?? new Fila();
-        var l_lineas = LineasCarrito(p_transaccion, p_empgrupo_cod, p_emp_cod, p_lado, p_ggclipr_cod).ToArray();
+        var l_lineas = LineasCarrito(p_transaccion, p_empgrupo_cod, p_emp_cod, p_lado, p_ggclipr_cod, p_idioma).ToArray();
         var l_bruto = l_lineas.Sum(l => Math.Round(l.Lee<decimal>("C_UNI1") * l.Lee<decimal>("PR_PRECIO"), 2));
         p_importe = l_lineas.Sum(l => l.Lee<decimal>("IMPORTE"));
         p_imp_dto = l_bruto - p_importe;
@@ -93,20 +93,20 @@ public static partial class Cs_b2x_pkg
         var l_cliente = p_transaccion.Tabla("GGCLIPR").Donde("LADO", p_lado).Donde("GGCLIPR_COD", p_ggclipr_cod).FirstOrDefault() ?? new Fila();
         p_cpago_cod = p_transaccion.Tabla("RSOCCONDI").Donde("RSOCIAL_COD", l_cliente.Valor("RSOCIAL_COD") ?? "").Donde("COD", l_cliente.Valor("RSOCCONDI_DEF") ?? "")
             .FirstOrDefault()?.Lee<string>("FPAGO_COD");
-        p_cpago_des = p_transaccion.Maestro("FPAGO", "COD", p_cpago_cod)?.Lee<string>("DESCRIP");
+        p_cpago_des = (string?)p_transaccion.Maestro("FPAGO", "COD", p_cpago_cod)?.Descripcion(p_idioma);
         p_dtocom_cod = l_cabecera.Lee<string>("DTOCOM_COD");
         p_dtocom_des = l_cabecera.Lee<decimal?>("DTOCOM_DES");
     }
 
     public static IEnumerable<IDAME_LIN_CARRITO> DAME_LIN_CARRITO(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, int? p_ggclipr_cod, string p_idioma, string? p_opciones)
-        => LineasCarrito(p_transaccion, p_empgrupo_cod, p_emp_cod, p_lado, p_ggclipr_cod).Resultado<IDAME_LIN_CARRITO>(p_opciones);
+        => LineasCarrito(p_transaccion, p_empgrupo_cod, p_emp_cod, p_lado, p_ggclipr_cod, p_idioma).Resultado<IDAME_LIN_CARRITO>(p_opciones);
 
     /// <summary>
     /// Adds the article to the customer's cart at the article's price and the customer's discount.
     /// </summary>
     public static void CREA_OFELIN_CARRITO(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, int? p_ggclipr_cod, string p_gaart_cod, decimal p_c_uni1, string p_idioma, out int? p_n_item)
     {
-        var l_articulo = Articulos(p_transaccion, p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, null, DateTime.Today).Donde("GAART_COD", p_gaart_cod).First();
+        var l_articulo = Articulos(p_transaccion, p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, null, DateTime.Today, p_idioma).Donde("GAART_COD", p_gaart_cod).First();
         p_n_item = Carrito(p_transaccion, "CARRLIN", p_empgrupo_cod, p_emp_cod, p_lado, p_ggclipr_cod).Siguiente("N_ITEM");
         p_transaccion.Tabla("CARRLIN").Add(new Fila
         {
@@ -150,15 +150,9 @@ public static partial class Cs_b2x_pkg
         foreach (var l_columna in new[] { "GVAGENTE_COD", "MONEDAS_COD", "RSOCIAL_COD", "PJ_IMPUESTO" })
             l_cabecera[l_columna] = l_cliente.Valor(l_columna);
         p_transaccion.Tabla("DOCCAB").Add(l_cabecera);
-        if (p_transaccion.Tabla("DIRECCIONES").Donde("LADO", p_lado).Donde("GGCLIPR_COD", p_ggclipr_cod).Donde("RSOCDIR_COD", p_rsocdir_cod ?? "").FirstOrDefault() is Fila l_direccion)
-        {
-            var l_copia = new Fila(l_direccion) { ["TIPO"] = "ENV" };
-            foreach (var l_clave in l_cabecera.ConClaves())
-                l_copia[l_clave.Key] = l_clave.Value;
-            p_transaccion.Tabla("DOCDIR").Add(l_copia);
-        }
+        p_transaccion.DireccionDeCliente(l_cabecera, "ENV", p_rsocdir_cod);
         var l_n_lin = 0m;
-        foreach (var l_linea in LineasCarrito(p_transaccion, p_empgrupo_cod, p_emp_cod, p_lado, p_ggclipr_cod).ToArray())
+        foreach (var l_linea in LineasCarrito(p_transaccion, p_empgrupo_cod, p_emp_cod, p_lado, p_ggclipr_cod, p_idioma).ToArray())
             p_transaccion.Tabla("DOCLIN").Add(new Fila(l_cabecera.ConClaves())
             {
                 ["N_LIN"] = ++l_n_lin, ["GAART_COD"] = l_linea["GAART_COD"], ["DESCRIP"] = l_linea["DESCRIP"], ["C_UNI1"] = l_linea["C_UNI1"],
@@ -176,7 +170,7 @@ public static partial class Cs_b2x_pkg
     /// there is none), quantity sold in sales orders (of the customer, when given), first image of the
     /// type given, currency names.
     /// </summary>
-    private static IEnumerable<Fila> Articulos(IDbTransaction p_transaccion, string? p_empgrupo_cod, string? p_emp_cod, int? p_ggclipr_cod, string? p_tip_imagen, DateTime p_fecha)
+    private static IEnumerable<Fila> Articulos(IDbTransaction p_transaccion, string? p_empgrupo_cod, string? p_emp_cod, int? p_ggclipr_cod, string? p_tip_imagen, DateTime p_fecha, string? p_idioma)
     {
         var l_pedidos = p_transaccion.DelDocumento("DOCCAB", "V", "PED").Donde("EMPGRUPO_COD", p_empgrupo_cod).Donde("EMP_COD", p_emp_cod).Donde("GGCLIPR_COD", p_ggclipr_cod).ToArray();
         var l_vendidas = p_transaccion.Tabla("DOCLIN").Where(l => l_pedidos.Any(l.EsDe)).ToArray();
@@ -195,16 +189,16 @@ public static partial class Cs_b2x_pkg
                 ["F_DISPONIBLE"] = l_stock > 0 ? p_fecha : l_articulo.Lee<DateTime?>("F_DISPONIBLE"),
                 ["CANTIDADVENDIDA"] = l_vendidas.Donde("GAART_COD", l_cod).Sum(l => l.Lee<decimal?>("C_UNI1") ?? 0),
                 ["IMAGEN"] = Imagenes(p_transaccion, l_cod, p_tip_imagen).Select(i => i["FICHERO"]).FirstOrDefault()
-            }.ConMoneda(p_transaccion, l_articulo.Valor("MONEDAS_COD"));
+            }.ConMoneda(p_transaccion, l_articulo.Valor("MONEDAS_COD"), p_idioma);
         }
     }
 
     private static IEnumerable<Fila> Imagenes(IDbTransaction p_transaccion, string? p_gaart_cod, string? p_tipo)
         => p_transaccion.Tabla("GAARTIMG").Donde("GAART_COD", p_gaart_cod).Donde("TIPO", p_tipo).OrderBy(i => i.Lee<int?>("N_ORDEN"));
 
-    private static IEnumerable<Fila> Relacionados(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, int? p_ggclipr_cod, string p_gaart_cod, string p_tipo, DateTime p_fecha)
+    private static IEnumerable<Fila> Relacionados(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, int? p_ggclipr_cod, string p_gaart_cod, string p_tipo, DateTime p_fecha, string p_idioma)
         => from l_relacion in p_transaccion.Tabla("GAARTREL").Donde("GAART_COD", p_gaart_cod).Donde("TIPO", p_tipo)
-           join l_articulo in Articulos(p_transaccion, p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, null, p_fecha)
+           join l_articulo in Articulos(p_transaccion, p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, null, p_fecha, p_idioma)
                on l_relacion.Lee<string>("GAART_COD_REL") equals l_articulo.Lee<string>("GAART_COD")
            select l_articulo;
 
@@ -232,9 +226,9 @@ public static partial class Cs_b2x_pkg
     /// The cart's lines with their article's data, amount, net price and expected delivery (today when
     /// the stock covers the quantity, else the article's F_DISPONIBLE, when it has one).
     /// </summary>
-    private static IEnumerable<Fila> LineasCarrito(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, int? p_ggclipr_cod)
+    private static IEnumerable<Fila> LineasCarrito(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, int? p_ggclipr_cod, string p_idioma)
         => from l_linea in Carrito(p_transaccion, "CARRLIN", p_empgrupo_cod, p_emp_cod, p_lado, p_ggclipr_cod).OrderBy(l => l.Lee<int?>("N_ITEM"))
-           join l_articulo in Articulos(p_transaccion, p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, null, DateTime.Today)
+           join l_articulo in Articulos(p_transaccion, p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, null, DateTime.Today, p_idioma)
                on l_linea.Lee<string>("GAART_COD") equals l_articulo.Lee<string>("GAART_COD")
            select new Fila(l_linea)
            {

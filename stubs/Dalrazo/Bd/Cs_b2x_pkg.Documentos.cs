@@ -21,12 +21,12 @@ public static partial class Cs_b2x_pkg
 
     public static IEnumerable<IDAME_DTOS_PIE> DAME_DTOS_PIE(IDbTransaction Transaccion, string p_empgrupo_cod, string p_emp_cod, string p_gentip_cod,
         string p_doctip_cod, string p_ggalbtip_cod, int p_n_albaran, int? p_n_revision = null, string? p_idiom = null, string? p_opciones = null)
-        => Transaccion.Pie("DOCDTO", Transaccion.Cabeceras(p_empgrupo_cod, p_emp_cod, p_gentip_cod, p_doctip_cod, p_ggalbtip_cod, p_n_albaran, p_n_revision))
+        => Transaccion.Pie("DOCDTO", Transaccion.Cabeceras(p_empgrupo_cod, p_emp_cod, p_gentip_cod, p_doctip_cod, p_ggalbtip_cod, p_n_albaran, p_n_revision), p_idiom)
             .Resultado<IDAME_DTOS_PIE>(p_opciones);
 
     public static IEnumerable<IDAME_REC_PIE> DAME_REC_PIE(IDbTransaction Transaccion, string p_empgrupo_cod, string p_emp_cod, string p_gentip_cod,
         string p_doctip_cod, string p_ggalbtip_cod, int p_n_albaran, int? p_n_revision = null, string? p_idiom = null, string? p_opciones = null)
-        => Transaccion.Pie("DOCREC", Transaccion.Cabeceras(p_empgrupo_cod, p_emp_cod, p_gentip_cod, p_doctip_cod, p_ggalbtip_cod, p_n_albaran, p_n_revision))
+        => Transaccion.Pie("DOCREC", Transaccion.Cabeceras(p_empgrupo_cod, p_emp_cod, p_gentip_cod, p_doctip_cod, p_ggalbtip_cod, p_n_albaran, p_n_revision), p_idiom)
             .Resultado<IDAME_REC_PIE>(p_opciones);
 
     /// <summary>
@@ -78,7 +78,7 @@ public static partial class Cs_b2x_pkg
     /// The footer discounts (DOCDTO, on the lines' amount) or surcharges (DOCREC, on the amount
     /// less discounts) of the headers, with base, percentage, amount and the header's currency.
     /// </summary>
-    private static IEnumerable<Fila> Pie(this IDbTransaction p_transaccion, string p_tabla, IEnumerable<Fila> p_cabeceras)
+    private static IEnumerable<Fila> Pie(this IDbTransaction p_transaccion, string p_tabla, IEnumerable<Fila> p_cabeceras, string? p_idioma)
         => from l_cabecera in p_cabeceras.Select(p_transaccion.ConImportes)
            let l_base = l_cabecera.Lee<decimal>("IMPORTE_LINEAS") - (p_tabla == "DOCREC" ? l_cabecera.Lee<decimal>("IMPORTE_DTO") : 0m)
            from l_fila in p_transaccion.Tabla(p_tabla).Where(f => f.EsDe(l_cabecera))
@@ -89,15 +89,15 @@ public static partial class Cs_b2x_pkg
                ["BASE"] = l_base,
                ["PJ_DTO"] = l_porcentaje,
                ["IMPORTE"] = Math.Round(l_base * l_porcentaje / 100m, 2)
-           }.ConMoneda(p_transaccion, l_cabecera.Valor("MONEDAS_COD"));
+           }.ConMoneda(p_transaccion, l_cabecera.Valor("MONEDAS_COD"), p_idioma);
 
     /// <summary>
-    /// The row with the currency's code, description and ISO code.
+    /// The row with the currency's code, description (in the language given) and ISO code.
     /// </summary>
-    internal static Fila ConMoneda(this Fila p_fila, IDbTransaction p_transaccion, object? p_monedas_cod)
+    internal static Fila ConMoneda(this Fila p_fila, IDbTransaction p_transaccion, object? p_monedas_cod, string? p_idioma)
     {
         p_fila["MONEDAS_COD"] = p_monedas_cod;
-        p_fila["MONEDAS_DES"] = p_transaccion.Maestro("MONEDAS", "COD", p_monedas_cod)?.Valor("DESCRIP");
+        p_fila["MONEDAS_DES"] = p_transaccion.Maestro("MONEDAS", "COD", p_monedas_cod)?.Descripcion(p_idioma);
         p_fila["MONEDAS_ISO"] = p_monedas_cod;
         return p_fila;
     }

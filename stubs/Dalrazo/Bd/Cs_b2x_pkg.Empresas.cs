@@ -37,13 +37,14 @@ public static partial class Cs_b2x_pkg
             : p_claves.Aggregate(p_filas, (f, c) => f.Donde(c.Columna, c.Valor)).FirstOrDefault()?.Valor(p_columna);
 
     /// <summary>
-    /// The document types of a group, side and kind, with the description of each type's state.
+    /// The document types of a group, side and kind, with the description of each type and its state in the language given.
     /// </summary>
     public static IEnumerable<IDAME_TIPOS_DOCUM> DAME_TIPOS_DOCUM(IDbTransaction p_transaccion, string? p_empgrupo_cod, string? p_lado, string? p_docum, string? p_idioma, string? p_opciones)
         => p_transaccion.Tabla("TIPOSDOC").Donde("EMPGRUPO_COD", p_empgrupo_cod).Donde("LADO", p_lado).Donde("DOCUM", p_docum)
             .Select(t => new Fila(t)
             {
-                ["GGESTADO_DESC"] = p_transaccion.Tabla("ESTADOS").BuscaValor("DESCRIP", ("LADO", t.Valor("LADO")), ("DOCUM", t.Valor("DOCUM")), ("COD", t.Valor("GGESTADO_COD")))
+                ["DESCRIP"] = t.Descripcion(p_idioma),
+                ["GGESTADO_DESC"] = p_transaccion.DescripcionDeDocumento("ESTADOS", t.Valor("LADO"), t.Valor("DOCUM"), t.Valor("GGESTADO_COD"), p_idioma)
             })
             .Resultado<IDAME_TIPOS_DOCUM>(p_opciones);
 

@@ -28,7 +28,7 @@ public static partial class Cs_b2x_pkg
                 select new Fila(p_transaccion.ConImportes(l_revision))
                 {
                     ["GGOFETIP_COD"] = l_revision["DOCTIP"],
-                    ["GGOFETIP_DES"] = p_transaccion.Tabla("TIPOSDOC").Donde("LADO", p_lado).Donde("DOCUM", OFE).Donde("COD", l_revision["DOCTIP"]).FirstOrDefault()?.Valor("DESCRIP"),
+                    ["GGOFETIP_DES"] = p_transaccion.Tabla("TIPOSDOC").Donde("LADO", p_lado).Donde("DOCUM", OFE).Donde("COD", l_revision["DOCTIP"]).FirstOrDefault()?.Descripcion(p_idioma),
                     ["N_OFE"] = l_revision["NUMERO"],
                     ["F_OFE"] = l_revision.Valor("FECHA"),
                     ["SU_REF_OFE"] = l_revision.Valor("SU_REF"),
@@ -38,9 +38,9 @@ public static partial class Cs_b2x_pkg
                     ["CLASIFCLI3"] = l_cliente.Valor("CLASIFCLI3"),
                     ["RSOCIAL_NOM"] = p_transaccion.Maestro("RSOCIAL", "RSOCIAL_COD", l_revision.Valor("RSOCIAL_COD"))?.Valor("RSOCIAL_NOM"),
                     ["GVAGENTE_DES"] = p_transaccion.Maestro("AGENTES", "GVAGENTE_COD", l_revision.Valor("GVAGENTE_COD"))?.Valor("GVAGENTE_NOM"),
-                    ["GGESTADO_DES"] = p_transaccion.Tabla("ESTADOS").Donde("LADO", p_lado).Donde("DOCUM", OFE).Donde("COD", l_revision.Valor("GGESTADO_COD") ?? "").FirstOrDefault()?.Valor("DESCRIP"),
+                    ["GGESTADO_DES"] = p_transaccion.Tabla("ESTADOS").Donde("LADO", p_lado).Donde("DOCUM", OFE).Donde("COD", l_revision.Valor("GGESTADO_COD") ?? "").FirstOrDefault()?.Descripcion(p_idioma),
                     ["HIST_SN"] = l_revisiones.Any(o => o.EsDeLaOferta(l_revision) && o.Lee<int>("N_REVISION") > l_revision.Lee<int>("N_REVISION")) ? "S" : "N"
-                }.ConMoneda(p_transaccion, l_revision.Valor("MONEDAS_COD")))
+                }.ConMoneda(p_transaccion, l_revision.Valor("MONEDAS_COD"), p_idioma))
             .Resultado<IDAME_LISTA_OFERTA>(p_opciones);
     }
 
@@ -147,8 +147,8 @@ public static partial class Cs_b2x_pkg
 
     /// <summary>
     /// Accepts a revision: it becomes "A" and is copied as a new sales order of the order type that
-    /// matches the quote type (OF2 gives PV2), or else PV, with the delivery address given (else the
-    /// quote's) and the comment given.
+    /// matches the quote type (OF2 gives PV2), or else PV, with the customer's address p_rsocdir_cod as
+    /// delivery address (else the quote's) and the comment given.
     /// </summary>
     public static void ACEPTA_OFERTA(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, string p_ggofetip_cod, int p_n_ofe,
         int p_n_revision, string p_idioma, string? p_rsocdir_cod, string? p_comentario, out string? p_ggpedven_tip, out int? p_n_pedido)
@@ -164,9 +164,7 @@ public static partial class Cs_b2x_pkg
         l_pedido["HIST_SN"] = "N";
         l_pedido["GGOFETIP_COD"] = p_ggofetip_cod;
         l_pedido["N_OFE"] = (decimal)p_n_ofe;
-        var l_direcciones = p_transaccion.DeLasCabeceras("DOCDIR", [l_pedido]);
-        l_pedido["RSOCDIR_ENV"] = p_rsocdir_cod ?? l_direcciones.Donde("TIPO", "ENV").FirstOrDefault()?.Valor("RSOCDIR_COD");
-        l_pedido["RSOCDIR_FAC"] = l_direcciones.Donde("TIPO", "FAC").FirstOrDefault()?.Valor("RSOCDIR_COD");
+        p_transaccion.DireccionDeCliente(l_pedido, "ENV", p_rsocdir_cod);
         l_pedido["COMENTARIO"] = p_comentario ?? l_oferta.Valor("COMENTARIO");
         (p_ggpedven_tip, p_n_pedido) = (l_tipo, l_pedido.Lee<int>("NUMERO"));
     }
@@ -241,10 +239,10 @@ public static partial class Cs_b2x_pkg
                 ["GAUNITIP_UNI1_DES"] = l.Articulo.Valor("GAUNITIP_UNI1_DES"),
                 ["DISPONIBILIDAD"] = l.Articulo.Lee<decimal?>("CANTIDADDISPONIBLE") >= l.Linea.Lee<decimal?>("C_UNI1") ? "S" : "N",
                 ["F_DISPONIBLE"] = l.Articulo.Valor("F_DISPONIBLE"),
-                ["GAALMNOM_DES"] = p_transaccion.Maestro("ALMACENES", "COD", l.Linea.Valor("GAALMNOM_COD"))?.Valor("DESCRIP"),
+                ["GAALMNOM_DES"] = p_transaccion.Maestro("ALMACENES", "COD", l.Linea.Valor("GAALMNOM_COD"))?.Descripcion(p_idioma),
                 ["IMPORTE"] = DocumentosEnMemoria.ImporteLinea(l.Linea),
                 ["HIST_SN"] = l_historica ? "S" : "N"
-            }.ConMoneda(p_transaccion, l_cabeceras.FirstOrDefault()?.Valor("MONEDAS_COD")))
+            }.ConMoneda(p_transaccion, l_cabeceras.FirstOrDefault()?.Valor("MONEDAS_COD"), p_idioma))
             .Resultado<IDAME_LIN_CAPITULOS>(p_opciones);
     }
 

@@ -12,14 +12,13 @@ namespace Dalrazo.Bd;
 public static partial class Cs_b2x_pkg
 {
     /// <summary>
-    /// The finished orders of the side, narrowed to the customer and agent given, with names and amounts.
+    /// The finished orders of the side that the user may see (see DelUsuario), with names and amounts.
     /// </summary>
     public static IEnumerable<IDAME_LISTA_PEDIDO> DAME_LISTA_PEDIDO(IDbTransaction p_transaccion, string? p_empgrupo_cod, string? p_emp_cod, string p_lado,
         int? p_ggclipr_cod, int? p_gvagente_cod, string? p_usrnom_cod, string? p_idioma, string? p_opciones)
-        => p_transaccion.Cabeceras(p_empgrupo_cod, p_emp_cod, p_lado, "PED", null, null, null)
-            .Donde("GGCLIPR_COD", p_ggclipr_cod).Donde("GVAGENTE_COD", p_gvagente_cod)
+        => p_transaccion.DelUsuario(p_empgrupo_cod, p_emp_cod, p_lado, "PED", p_ggclipr_cod, p_gvagente_cod, p_usrnom_cod)
             .Where(c => c.Lee<string>("FINALIZADO") != "N")
-            .Select(c => p_transaccion.PedidoConNombres(c))
+            .Select(c => p_transaccion.PedidoConNombres(c, p_idioma))
             .Resultado<IDAME_LISTA_PEDIDO>(p_opciones);
 
     public static IEnumerable<IDAME_LINEAS_PED> DAME_LINEAS_PED(IDbTransaction p_transaccion, string? p_empgrupo_cod, string? p_emp_cod, string p_lado,
@@ -33,14 +32,15 @@ public static partial class Cs_b2x_pkg
                 ["GAART_DES"] = l_articulo?.Valor("GAART_DES"),
                 ["GAUNITIP_UNI1"] = l_articulo?.Valor("GAUNITIP_UNI1"),
                 ["GAUNITIP_UNI1_DES"] = l_articulo?.Valor("GAUNITIP_UNI1_DES"),
-                ["GAALMNOM_DES"] = p_transaccion.Tabla("ALMACENES").Donde("EMPGRUPO_COD", l_cabecera.Valor("EMPGRUPO_COD")).Donde("COD", l_linea.Valor("GAALMNOM_COD") ?? "").FirstOrDefault()?.Valor("DESCRIP"),
+                ["GAALMNOM_DES"] = p_transaccion.Tabla("ALMACENES").Donde("EMPGRUPO_COD", l_cabecera.Valor("EMPGRUPO_COD")).Donde("COD", l_linea.Valor("GAALMNOM_COD") ?? "").FirstOrDefault()?.Descripcion(p_idioma),
                 ["C_SERV1"] = l_linea.Valor("C_SERV1") ?? 0m,
                 ["PJ_DTOMED"] = l_linea.Valor("PJ_DTOMED") ?? 0m,
                 ["F_ENTRPREV"] = l_linea.Valor("F_ENTRPREV") ?? l_cabecera.FechaDePedido(),
                 ["IMPORTE"] = DocumentosEnMemoria.ImporteLinea(l_linea),
                 ["DISPONIBILIDAD"] = l_articulo?.Lee<decimal?>("CANTIDADDISPONIBLE") is decimal l_disponible ? (l_disponible >= l_pendiente ? "S" : "N") : null,
-                ["F_DISPONIBLE"] = l_articulo?.Valor("F_DISPONIBLE")
-            }.ConMoneda(p_transaccion, l_cabecera.Valor("MONEDAS_COD")))
+                ["F_DISPONIBLE"] = l_articulo?.Valor("F_DISPONIBLE"),
+                ["HIST_SN"] = l_cabecera.Valor("HIST_SN")
+            }.ConMoneda(p_transaccion, l_cabecera.Valor("MONEDAS_COD"), p_idioma))
            .Resultado<IDAME_LINEAS_PED>(p_opciones);
 
     /// <summary>
@@ -59,8 +59,8 @@ public static partial class Cs_b2x_pkg
                 ["RSOCDIR_ENV"] = p_transaccion.DireccionesDeCliente(p_lado, p_ggclipr_cod).Donde("TIPO", "ENV").FirstOrDefault()?.Valor("RSOCDIR_COD"),
                 ["RSOCDIR_FAC"] = p_transaccion.DireccionesDeCliente(p_lado, p_ggclipr_cod).Donde("TIPO", "FAC").FirstOrDefault()?.Valor("RSOCDIR_COD"),
                 ["GGESTADO_COD"] = l_tipo?.Valor("GGESTADO_COD"),
-                ["GGESTADO_DES"] = p_transaccion.DescripcionDeDocumento("ESTADOS", p_lado, "PED", l_tipo?.Valor("GGESTADO_COD"))
-            }.ConMoneda(p_transaccion, l_cliente.Valor("MONEDAS_COD")))
+                ["GGESTADO_DES"] = p_transaccion.DescripcionDeDocumento("ESTADOS", p_lado, "PED", l_tipo?.Valor("GGESTADO_COD"), null)
+            }.ConMoneda(p_transaccion, l_cliente.Valor("MONEDAS_COD"), null))
            .Resultado<IDAME_PEDCAB_DATOS_DEF>(null);
 
     /// <summary>
@@ -98,14 +98,7 @@ public static partial class Cs_b2x_pkg
             l_cabecera[l_columna] = l_cliente.Valor(l_columna);
         p_transaccion.Tabla("DOCCAB").Add(l_cabecera);
         foreach (var (l_tipo, l_codigo) in new[] { ("ENV", p_rsocdir_cod_env), ("FAC", p_rsocdir_cod_fac) })
-            if (p_transaccion.DireccionesDeCliente(p_lado, p_ggclipr_cod).Donde("RSOCDIR_COD", l_codigo ?? "").FirstOrDefault() is Fila l_direccion)
-            {
-                var l_copia = new Fila(l_direccion);
-                foreach (var l_clave in l_cabecera.ConClaves())
-                    l_copia[l_clave.Key] = l_clave.Value;
-                l_copia["TIPO"] = l_tipo;
-                p_transaccion.Tabla("DOCDIR").Add(l_copia);
-            }
+            p_transaccion.DireccionDeCliente(l_cabecera, l_tipo, l_codigo);
     }
 
     public static void CREA_PEDLIN(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, string p_ggpedtip_cod, int p_n_pedido,
@@ -277,6 +270,22 @@ public static partial class Cs_b2x_pkg
     private static IEnumerable<Fila> DireccionesDeCliente(this IDbTransaction p_transaccion, string p_lado, int p_ggclipr_cod)
         => p_transaccion.Tabla("DIRECCIONES").Donde("LADO", p_lado).Donde("GGCLIPR_COD", p_ggclipr_cod);
 
+    /// <summary>
+    /// Makes a copy of the document's customer's address p_rsocdir_cod its address of the type given, in place of
+    /// the one of that type it had; leaves the document as it is when the customer has no such address.
+    /// </summary>
+    private static void DireccionDeCliente(this IDbTransaction p_transaccion, Fila p_cabecera, string p_tipo, string? p_rsocdir_cod)
+    {
+        if (p_transaccion.DireccionesDeCliente(p_cabecera.Lee<string>("LADO")!, p_cabecera.Lee<int>("GGCLIPR_COD")).Donde("RSOCDIR_COD", p_rsocdir_cod ?? "").FirstOrDefault() is not Fila l_direccion)
+            return;
+        var l_copia = new Fila(l_direccion);
+        foreach (var l_clave in p_cabecera.ConClaves())
+            l_copia[l_clave.Key] = l_clave.Value;
+        l_copia["TIPO"] = p_tipo;
+        p_transaccion.Tabla("DOCDIR").RemoveAll(d => d.EsDe(p_cabecera) && d.Lee<string>("TIPO") == p_tipo);
+        p_transaccion.Tabla("DOCDIR").Add(l_copia);
+    }
+
     private static Fila CabeceraDePedido(this IDbTransaction p_transaccion, string? p_empgrupo_cod, string? p_emp_cod, string p_lado, string p_ggpedtip_cod, int p_n_pedido)
         => p_transaccion.Cabeceras(p_empgrupo_cod, p_emp_cod, p_lado, "PED", p_ggpedtip_cod, p_n_pedido, null).FirstOrDefault()
             ?? throw new KeyNotFoundException($"DOCCAB {p_lado}/PED/{p_ggpedtip_cod}/{p_n_pedido}");
@@ -301,24 +310,24 @@ public static partial class Cs_b2x_pkg
     /// An order header as the lists show it: its columns under the order's names, with the names of
     /// its type, customer, agent, state, shipping mode, business name and currency, and its amounts.
     /// </summary>
-    private static Fila PedidoConNombres(this IDbTransaction p_transaccion, Fila p_cabecera)
+    private static Fila PedidoConNombres(this IDbTransaction p_transaccion, Fila p_cabecera, string? p_idioma)
     {
         var l_fila = p_transaccion.ConImportes(p_cabecera);
         var l_cliente = p_transaccion.Tabla("GGCLIPR").Donde("LADO", p_cabecera.Valor("LADO")).Donde("GGCLIPR_COD", p_cabecera.Valor("GGCLIPR_COD") ?? 0m).FirstOrDefault();
         l_fila["GGPEDTIP_COD"] = p_cabecera.Valor("DOCTIP");
-        l_fila["GGPEDTIP_DES"] = p_transaccion.TipoDePedido(p_cabecera.Valor("LADO"), p_cabecera.Valor("DOCTIP"))?.Valor("DESCRIP");
+        l_fila["GGPEDTIP_DES"] = p_transaccion.TipoDePedido(p_cabecera.Valor("LADO"), p_cabecera.Valor("DOCTIP"))?.Descripcion(p_idioma);
         l_fila["N_PEDIDO"] = p_cabecera.Valor("NUMERO");
         l_fila["F_PED"] = p_cabecera.FechaDePedido();
         l_fila["SU_REF_PED"] = p_cabecera.Valor("SU_REF") ?? p_cabecera.Valor("SU_REF_PED");
         l_fila["IMPORTE_IMPU"] = l_fila.Valor("IMPORTE_IMPUESTO");
         l_fila["GGCLIPR_NOM"] = l_cliente?.Valor("GGCLIPR_NOM");
         l_fila["GVAGENTE_DES"] = p_transaccion.Maestro("AGENTES", "GVAGENTE_COD", p_cabecera.Valor("GVAGENTE_COD"))?.Valor("GVAGENTE_NOM");
-        l_fila["GGESTADO_DES"] = p_transaccion.DescripcionDeDocumento("ESTADOS", p_cabecera.Valor("LADO"), "PED", p_cabecera.Valor("GGESTADO_COD"));
+        l_fila["GGESTADO_DES"] = p_transaccion.DescripcionDeDocumento("ESTADOS", p_cabecera.Valor("LADO"), "PED", p_cabecera.Valor("GGESTADO_COD"), p_idioma);
         l_fila["GGMENVIO_DES"] = p_transaccion.Maestro("GGMENVIO", "COD", p_cabecera.Valor("GGMENVIO_COD"))?.Valor("DESCRIP");
         l_fila["RSOCIAL_NOM"] = p_transaccion.Maestro("RSOCIAL", "RSOCIAL_COD", p_cabecera.Valor("RSOCIAL_COD"))?.Valor("RSOCIAL_NOM");
         for (var l_i = 1; l_i <= 3; l_i++)
             l_fila["CLASIFCLI" + l_i] = l_fila["CLASIFPRO" + l_i] = l_cliente?.Valor("CLASIFCLI" + l_i) ?? l_cliente?.Valor("CLASIFPRO" + l_i);
-        return l_fila.ConMoneda(p_transaccion, p_cabecera.Valor("MONEDAS_COD"));
+        return l_fila.ConMoneda(p_transaccion, p_cabecera.Valor("MONEDAS_COD"), p_idioma);
     }
 
     private static int NuevaLineaDePedido(this IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, string p_ggpedtip_cod, int p_n_pedido,

@@ -5,15 +5,15 @@ namespace Dalrazo.Bd;
 
 /// <summary>
 /// Stand-in for CS_B2X_VERIF_PKG: the document checks that quotes, orders, delivery notes and
-/// invoices share, on the DOC* tables of DocumentosEnMemoria (codes: 0 fine, 1 missing or not the
-/// user's customer's, 2 another user's, 3 no longer open; none without a user name), and the line,
+/// invoices share, on the DOC* tables of DocumentosEnMemoria (codes: 0 fine, 1 missing, not the
+/// user's customer's or another agent's, 2 another user's, 3 no longer open; none without a user name), and the line,
 /// date, price, shipping mode, document type and state checks of the sales documents.
 /// </summary>
 public static partial class Cs_b2x_verif_pkg
 {
     public static void VERIF_CAB_DOCUM(IDbTransaction Transaccion, string p_empgrupo_cod, string p_emp_cod, string p_gentip_cod, string p_ggalbtip_cod,
         int p_n_albaran, string p_doctip_cod, int? p_ggclipr_cod, string? p_usrnom_cod, out decimal? p_proceso)
-        => p_proceso = Veredicto(Transaccion.Cabeceras(p_empgrupo_cod, p_emp_cod, p_gentip_cod, p_doctip_cod, p_ggalbtip_cod, p_n_albaran, null), p_ggclipr_cod, p_usrnom_cod);
+        => p_proceso = Transaccion.Veredicto(Transaccion.Cabeceras(p_empgrupo_cod, p_emp_cod, p_gentip_cod, p_doctip_cod, p_ggalbtip_cod, p_n_albaran, null), p_ggclipr_cod, p_usrnom_cod);
 
     /// <summary>
     /// A revision that is not the last one of its quote is only for reading (3).
@@ -22,7 +22,7 @@ public static partial class Cs_b2x_verif_pkg
         int p_n_ofe, int p_n_revision, string p_doctip_cod, int? p_ggclipr_cod, string? p_usrnom_cod, out decimal? p_proceso)
     {
         var l_revisiones = Transaccion.Cabeceras(p_empgrupo_cod, p_emp_cod, p_gentip_cod, p_doctip_cod, p_ggofetip_cod, p_n_ofe, null).ToArray();
-        var l_veredicto = Veredicto(l_revisiones.Donde("N_REVISION", p_n_revision), p_ggclipr_cod, p_usrnom_cod);
+        var l_veredicto = Transaccion.Veredicto(l_revisiones.Donde("N_REVISION", p_n_revision), p_ggclipr_cod, p_usrnom_cod);
         p_proceso = l_veredicto == 0m && l_revisiones.Any(r => r.Lee<int>("N_REVISION") > p_n_revision) ? 3m : l_veredicto;
     }
 
@@ -30,7 +30,7 @@ public static partial class Cs_b2x_verif_pkg
         int p_n_ofe, int p_n_revision, int p_capitulo, string p_doctip_cod, int? p_ggclipr_cod, string? p_usrnom_cod, out decimal? p_proceso)
     {
         var l_cabeceras = Transaccion.Cabeceras(p_empgrupo_cod, p_emp_cod, p_gentip_cod, p_doctip_cod, p_ggofetip_cod, p_n_ofe, p_n_revision).ToArray();
-        p_proceso = Transaccion.DeLasCabeceras("DOCCAP", l_cabeceras).Donde("CAPITULO", p_capitulo).Any() ? Veredicto(l_cabeceras, p_ggclipr_cod, p_usrnom_cod) : 1m;
+        p_proceso = Transaccion.DeLasCabeceras("DOCCAP", l_cabeceras).Donde("CAPITULO", p_capitulo).Any() ? Transaccion.Veredicto(l_cabeceras, p_ggclipr_cod, p_usrnom_cod) : 1m;
     }
 
     /// <summary>
@@ -42,7 +42,7 @@ public static partial class Cs_b2x_verif_pkg
     {
         var l_cabeceras = Transaccion.Cabeceras(p_empgrupo_cod, p_emp_cod, p_gentip_cod, p_doctip_cod, p_ggalbtip_cod, p_n_albaran, p_n_revision).ToArray();
         p_proceso = Transaccion.DeLasCabeceras("DOCLIN", l_cabeceras).Donde("CAPITULO", p_capitulo).Donde("N_LIN", p_n_lin).Any()
-            ? Veredicto(l_cabeceras, p_ggclipr_cod, p_usrnom_cod)
+            ? Transaccion.Veredicto(l_cabeceras, p_ggclipr_cod, p_usrnom_cod)
             : 1m;
     }
 
@@ -90,23 +90,23 @@ public static partial class Cs_b2x_verif_pkg
 
     public static void VERIF_MENVIO(IDbTransaction p_transaccion, string p_ggmenvio_cod, string p_idioma, out string? p_descrip, out string? p_descrip_ok,
         out string? p_descrip_error, string? p_opciones)
-        => Descripcion(p_transaccion.Maestro("GGMENVIO", "COD", p_ggmenvio_cod), $"El modo de envío {p_ggmenvio_cod} no existe", out p_descrip, out p_descrip_ok, out p_descrip_error);
+        => Descripcion(p_transaccion.Maestro("GGMENVIO", "COD", p_ggmenvio_cod), p_idioma, $"El modo de envío {p_ggmenvio_cod} no existe", out p_descrip, out p_descrip_ok, out p_descrip_error);
 
     public static void VERIF_TIPO_DOCUM(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, string p_ggxxxtip_cod, string p_documento,
         string p_idioma, out string? p_tipo_docum, out string? p_tipo_docum_ok, out string? p_tipo_docum_error, string? p_opciones)
-        => Descripcion(p_transaccion.Tabla("TIPOSDOC").Donde("EMPGRUPO_COD", p_empgrupo_cod).Donde("LADO", p_lado).Donde("DOCUM", p_documento).Donde("COD", p_ggxxxtip_cod).FirstOrDefault(),
+        => Descripcion(p_transaccion.Tabla("TIPOSDOC").Donde("EMPGRUPO_COD", p_empgrupo_cod).Donde("LADO", p_lado).Donde("DOCUM", p_documento).Donde("COD", p_ggxxxtip_cod).FirstOrDefault(), p_idioma,
             $"El tipo de documento {p_ggxxxtip_cod} no existe", out p_tipo_docum, out p_tipo_docum_ok, out p_tipo_docum_error);
 
     public static void VERIF_ESTADO_DOCUM(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, string p_ggestado_cod, string p_idioma,
         out string? p_estado_docum, out string? p_estado_docum_ok, out string? p_estado_docum_error, string? p_opciones)
-        => Descripcion(p_transaccion.Tabla("ESTADOS").Donde("LADO", p_lado).Donde("COD", p_ggestado_cod).FirstOrDefault(),
+        => Descripcion(p_transaccion.Tabla("ESTADOS").Donde("LADO", p_lado).Donde("COD", p_ggestado_cod).FirstOrDefault(), p_idioma,
             $"El estado {p_ggestado_cod} no existe", out p_estado_docum, out p_estado_docum_ok, out p_estado_docum_error);
 
     /// <summary>
-    /// A master row's description with "S", or the error text with "N" when there is no row.
+    /// A master row's description in the language given with "S", or the error text with "N" when there is no row.
     /// </summary>
-    private static void Descripcion(Fila? p_fila, string p_error, out string? p_descrip, out string? p_ok, out string? p_descrip_error)
-        => (p_descrip, p_ok, p_descrip_error) = p_fila is null ? ((string?)null, "N", p_error) : (p_fila.Lee<string>("DESCRIP"), "S", (string?)null);
+    private static void Descripcion(Fila? p_fila, string? p_idioma, string p_error, out string? p_descrip, out string? p_ok, out string? p_descrip_error)
+        => (p_descrip, p_ok, p_descrip_error) = p_fila is null ? ((string?)null, "N", p_error) : ((string?)p_fila.Descripcion(p_idioma), "S", (string?)null);
 
     /// <summary>
     /// Of a first quantity of the article: the part its available quantity serves now, and whether
@@ -122,14 +122,16 @@ public static partial class Cs_b2x_verif_pkg
 
     /// <summary>
     /// The verdict on a document from its header (the last revision for quotes); none for a user
-    /// without a portal user name.
+    /// without a portal user name; an agent's user (profile "S") is not authorised on another agent's document.
     /// </summary>
-    private static decimal? Veredicto(IEnumerable<Fila> p_cabeceras, int? p_ggclipr_cod, string? p_usrnom_cod)
+    private static decimal? Veredicto(this IDbTransaction p_transaccion, IEnumerable<Fila> p_cabeceras, int? p_ggclipr_cod, string? p_usrnom_cod)
     {
         var l_cabecera = p_cabeceras.OrderBy(c => c.Lee<int>("N_REVISION")).LastOrDefault();
         if (p_usrnom_cod is null)
             return null;
-        if (l_cabecera is null || p_ggclipr_cod is not null && l_cabecera.Lee<int?>("GGCLIPR_COD") != p_ggclipr_cod)
+        var l_agente = p_transaccion.Tabla("USUARIOS").Donde("USRNOM_COD", p_usrnom_cod).Donde("TIP_USER", "S").FirstOrDefault()?.Valor("XXX_COD");
+        if (l_cabecera is null || p_ggclipr_cod is not null && l_cabecera.Lee<int?>("GGCLIPR_COD") != p_ggclipr_cod
+            || l_agente is not null && !TablasEnMemoria.Igual(l_cabecera.Valor("GVAGENTE_COD"), l_agente))
             return 1m;
         if (p_ggclipr_cod is not null && l_cabecera.Lee<string>("USRNOM_COD") is string l_usuario && l_usuario != p_usrnom_cod)
             return 2m;
