@@ -48,10 +48,9 @@ public class PruebasDeArticulos
     {
         var l_articulos = Peticiones.Repositorio<IRepositorioDeArticulos>();
 
-        Assert.Equal([V.Bloqueado, V.NoExiste, V.Compra, V.Venta], new[] { "A005", "X999", "A003", "A001" }.Select(a => l_articulos.VerificaArticulo("G1", "E1", a)));
+        // A006 is in promotion today, and for sale.
+        Assert.Equal([V.Bloqueado, V.NoExiste, V.Compra, V.Venta, V.Venta], new[] { "A005", "X999", "A003", "A001", "A006" }.Select(a => l_articulos.VerificaArticulo("G1", "E1", a)));
         Assert.Equal(V.NoExiste, l_articulos.VerificaArticulo("G2", "E3", "A001"));
-        // A006 is in promotion today: the package answers 4, which VerificaArticulo does not map.
-        Assert.Throws<NotSupportedException>(() => l_articulos.VerificaArticulo("G1", "E1", "A006"));
 
         var l_fecha = new DateTime(2025, 6, 1);
         Assert.Equal([VD.Bloqueado, VD.NoExiste, VD.Compra, VD.Venta, VD.Promocion],

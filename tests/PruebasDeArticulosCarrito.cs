@@ -1,6 +1,7 @@
 using System.Text.Json;
 using Microsoft.Extensions.DependencyInjection;
 using Dalrazo.Api.Abstracciones.B2B.Repositorios;
+using Dalrazo.Ejemplo;
 using Dalrazo.Filtros;
 using Dalrazo.Jsons.Modelos;
 
@@ -56,5 +57,24 @@ public class PruebasDeArticulosCarrito
         var l_ficha = l_pedidos.DameFichaPedido("G1", "E1", "PV", l_pedido.Doc_srv);
         Assert.Equal((1001, "Entregar por la mañana", 22.20m), (l_ficha.Ggclipr_cod, l_ficha.Comentario, l_ficha.Importe_lineas));
         Assert.Equal([("A001", 10m), ("A004", 2m)], l_pedidos.DameListaLineas("G1", "E1", "PV", l_pedido.Doc_srv, Condicion.Crea("()"), null!, null, null).Select(l => (l.Gaart_cod!, l.C_uni1)));
+        Assert.Throws<InvalidOperationException>(() => l_carritos.ConfirmaCarrito("G1", "E1", l_id, "Otra vez", "2"));
+    }
+
+    [Fact]
+    public void El_carrito_de_un_agente_deja_el_del_cliente_y_no_se_confirma()
+    {
+        var l_anfitrion = Anfitrion.Compone();
+        var l_id = Peticiones.Agente.Email;
+        using (var l_peticion = l_anfitrion.Peticion(Peticiones.Agente))
+        {
+            var l_carritos = l_peticion.ServiceProvider.GetRequiredService<IRepositorioDeCarritos>();
+            Assert.Empty(l_carritos.DameListaItems("G1", "E1", l_id, Condicion.Crea("()"), null!, null, null));
+            l_carritos.VaciaCarrito("G1", "E1", l_id);
+            l_carritos.CreaCarrito("G1", "E1", l_id, "A001", 1);
+            Assert.Throws<InvalidOperationException>(() => l_carritos.ConfirmaCarrito("G1", "E1", l_id, "", "2"));
+        }
+        using var l_cliente = l_anfitrion.Peticion(Peticiones.Cliente);
+        Assert.Equal([1, 2], l_cliente.ServiceProvider.GetRequiredService<IRepositorioDeCarritos>()
+            .DameListaItems("G1", "E1", Peticiones.Cliente.Email, Condicion.Crea("()"), new Ordenacion("n_item"), null, null).Select(i => i.N_item));
     }
 }

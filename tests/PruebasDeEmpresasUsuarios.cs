@@ -71,8 +71,8 @@ public class PruebasDeEmpresasUsuarios
         Assert.Equal(("G1", "E3"), (l_usuario.Empgrupo_cod, l_usuario.Emp_cod));
 
         var l_administrador = Peticiones.Repositorio<IRepositorioDeUsuarios>();
-        l_administrador.ActualizaUsuario("compras@cliente1001.es", "B2B", [Cambio("/tip_user", "P"), Cambio("/empgrupo_cod", "G2")]);
+        l_administrador.ActualizaUsuario("compras@cliente1001.es", "B2B", [Cambio("/tip_user", "P"), Cambio("/xxx_cod", "2001"), Cambio("/empgrupo_cod", "G2")]);
         l_usuario = l_administrador.DameUsuario("compras@cliente1001.es")!;
-        Assert.Equal(("P", 1001, "G2", "E1"), (l_usuario.Tip_user, l_usuario.Xxx_cod, l_usuario.Empgrupo_cod, l_usuario.Emp_cod));
+        Assert.Equal(("P", 2001, "G2", "E1", "Suministros Eléctricos"), (l_usuario.Tip_user, l_usuario.Xxx_cod, l_usuario.Empgrupo_cod, l_usuario.Emp_cod, l_usuario.Nombre));
     }
 }

@@ -58,10 +58,11 @@ public class PruebasDeFiltrosDeListas
     {
         var l_filtros = Peticiones.Repositorio<IRepositorioDeFiltrosAlbaranVenta>();
 
-        Assert.Equal(["CLASIFCLI1", "CLASIFCLI3"], l_filtros.DameLista("G1", "E1").Select(f => f.Campo));
+        Assert.Equal(["CLASIFCLI1", "CLASIFCLI2"], l_filtros.DameLista("G1", "E1").Select(f => f.Campo));
         Assert.Equal(new IRepositorioDeFiltrosAlbaranVenta.Valor("R", "Rechazado", null), Assert.Single(l_filtros.DameEstados("G1", "E1", Condicion.Crea("(cod:'R')"), null!, null, null)));
         Assert.Equal(["AV"], l_filtros.DameTipos("G1", "E1", sinFiltro, null!, null, null).Select(v => v.Cod));
-        Assert.Equal(["IND", "CON"], l_filtros.DameValores("G1", "E1", "CLASIFCLI3", sinFiltro, null, null).Select(v => v.Cod));
+        Assert.Equal(["IND", "CON"], l_filtros.DameValores("G1", "E1", "CLASIFCLI2", sinFiltro, null, null).Select(v => v.Cod));
+        Assert.Equal([3], Peticiones.Repositorio<IRepositorioDeAlbaranesVenta>().DameListaAlbaranes("G1", "E1", Condicion.Crea("(clasifcli2:'CON')"), null!, null, null).Elementos.Select(a => a.N_ALBARAN));
     }
 
     [Fact]

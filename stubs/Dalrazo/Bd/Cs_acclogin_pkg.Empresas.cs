@@ -46,7 +46,8 @@ public static partial class Cs_acclogin_pkg
     }
 
     /// <summary>
-    /// Changes the fields flagged "S" to their new value, as far as the requester's profile allows.
+    /// Changes the fields flagged "S" to their new value, as far as the requester's profile allows; a new
+    /// user type sets the side of its code as CreaUsuario does ("C" customers "V", "S" and "P" "C").
     /// </summary>
     public static void MODIFICAUSUARIO(IDbTransaction p_transaccion, string? p_email, string? p_modulo, string? p_perfil,
         string? p_tip_user, string? p_tip_user_ant, string? p_tip_user_sn,
@@ -57,6 +58,7 @@ public static partial class Cs_acclogin_pkg
         foreach (var l_usuario in Usuarios(p_transaccion, p_email, p_modulo))
         {
             Cambia(l_usuario, p_perfil, "TIP_USER", p_tip_user, p_tip_user_sn);
+            Cambia(l_usuario, p_perfil, "LADO", p_tip_user switch { "C" => "V", "S" or "P" => "C", _ => null }, p_tip_user_sn);
             Cambia(l_usuario, p_perfil, "EMPGRUPO_COD", p_empgrupo_cod, p_empgrupo_cod_sn);
             Cambia(l_usuario, p_perfil, "EMP_COD", p_emp_cod, p_emp_cod_sn);
             Cambia(l_usuario, p_perfil, "XXX_COD", decimal.TryParse(p_xxx_cod, NumberStyles.Number, CultureInfo.InvariantCulture, out var l_xxx_cod) ? l_xxx_cod : null, p_xxx_cod_sn);

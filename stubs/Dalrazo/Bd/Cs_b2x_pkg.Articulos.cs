@@ -133,10 +133,13 @@ public static partial class Cs_b2x_pkg
     /// Turns the customer's cart into a new finished sales order (LADO "V", DOCUM "PED", DOCTIP "PV", the
     /// type's initial state) with the cart's lines, the comment, the customer's agent, currency, business
     /// name and tax, and a copy of the customer's address p_rsocdir_cod as delivery address ("ENV"); then
-    /// empties the cart. Returns the order's reference and number.
+    /// empties the cart. Returns the order's reference and number. A cart with no customer or no lines is refused.
     /// </summary>
     public static void CONFIRMA_CARRITO(IDbTransaction p_transaccion, string p_empgrupo_cod, string p_emp_cod, string p_lado, int? p_ggclipr_cod, string p_comentario, string p_idioma, string p_rsocdir_cod, out string? p_ref_externa, out int? p_doc_srv)
     {
+        var l_lineas = LineasCarrito(p_transaccion, p_empgrupo_cod, p_emp_cod, p_lado, p_ggclipr_cod, p_idioma).ToArray();
+        if (p_ggclipr_cod is null || l_lineas.Length == 0)
+            throw new InvalidOperationException("El carrito no tiene cliente o no tiene líneas");
         var l_cliente = p_transaccion.Tabla("GGCLIPR").Donde("LADO", p_lado).Donde("GGCLIPR_COD", p_ggclipr_cod).FirstOrDefault() ?? new Fila();
         p_doc_srv = p_transaccion.NuevoNumero(p_lado, "PED", "PV");
         p_ref_externa = $"PV/{p_doc_srv}";
@@ -152,7 +155,7 @@ public static partial class Cs_b2x_pkg
         p_transaccion.Tabla("DOCCAB").Add(l_cabecera);
         p_transaccion.DireccionDeCliente(l_cabecera, "ENV", p_rsocdir_cod);
         var l_n_lin = 0m;
-        foreach (var l_linea in LineasCarrito(p_transaccion, p_empgrupo_cod, p_emp_cod, p_lado, p_ggclipr_cod, p_idioma).ToArray())
+        foreach (var l_linea in l_lineas)
             p_transaccion.Tabla("DOCLIN").Add(new Fila(l_cabecera.ConClaves())
             {
                 ["N_LIN"] = ++l_n_lin, ["GAART_COD"] = l_linea["GAART_COD"], ["DESCRIP"] = l_linea["DESCRIP"], ["C_UNI1"] = l_linea["C_UNI1"],
@@ -219,8 +222,11 @@ public static partial class Cs_b2x_pkg
         return new OpcionesDeLlamada(p_opciones_catalogo).Aplica(p_articulos);
     }
 
+    /// <summary>
+    /// The cart rows of the customer; with no customer, only the rows that have none.
+    /// </summary>
     private static IEnumerable<Fila> Carrito(IDbTransaction p_transaccion, string p_tabla, string p_empgrupo_cod, string p_emp_cod, string p_lado, int? p_ggclipr_cod)
-        => p_transaccion.Tabla(p_tabla).Donde("EMPGRUPO_COD", p_empgrupo_cod).Donde("EMP_COD", p_emp_cod).Donde("LADO", p_lado).Donde("GGCLIPR_COD", p_ggclipr_cod);
+        => p_transaccion.Tabla(p_tabla).Donde("EMPGRUPO_COD", p_empgrupo_cod).Donde("EMP_COD", p_emp_cod).Donde("LADO", p_lado).Where(f => f.Lee<int?>("GGCLIPR_COD") == p_ggclipr_cod);
 
     /// <summary>
     /// The cart's lines with their article's data, amount, net price and expected delivery (today when
