@@ -140,7 +140,6 @@ public static partial class Cs_b2x_pkg
         var l_lineas = LineasCarrito(p_transaccion, p_empgrupo_cod, p_emp_cod, p_lado, p_ggclipr_cod, p_idioma).ToArray();
         if (p_ggclipr_cod is null || l_lineas.Length == 0)
             throw new InvalidOperationException("El carrito no tiene cliente o no tiene líneas");
-        var l_cliente = p_transaccion.Tabla("GGCLIPR").Donde("LADO", p_lado).Donde("GGCLIPR_COD", p_ggclipr_cod).FirstOrDefault() ?? new Fila();
         p_doc_srv = p_transaccion.NuevoNumero(p_lado, "PED", "PV");
         p_ref_externa = $"PV/{p_doc_srv}";
         var l_cabecera = new Fila
@@ -150,9 +149,7 @@ public static partial class Cs_b2x_pkg
             ["COMENTARIO"] = p_comentario, ["HIST_SN"] = "N", ["FINALIZADO"] = "S",
             ["GGESTADO_COD"] = p_transaccion.Tabla("TIPOSDOC").Donde("EMPGRUPO_COD", p_empgrupo_cod).Donde("LADO", p_lado).Donde("DOCUM", "PED").Donde("COD", "PV").FirstOrDefault()?.Valor("GGESTADO_COD")
         };
-        foreach (var l_columna in new[] { "GVAGENTE_COD", "MONEDAS_COD", "RSOCIAL_COD", "PJ_IMPUESTO" })
-            l_cabecera[l_columna] = l_cliente.Valor(l_columna);
-        p_transaccion.Tabla("DOCCAB").Add(l_cabecera);
+        p_transaccion.Tabla("DOCCAB").Add(DelCliente(p_transaccion, l_cabecera, p_ggclipr_cod.Value));
         p_transaccion.DireccionDeCliente(l_cabecera, "ENV", p_rsocdir_cod);
         var l_n_lin = 0m;
         foreach (var l_linea in l_lineas)
