@@ -46,9 +46,10 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
             , string p_ggalbtip_cod
             , int p_n_albaran)
         {
-            // The values are inserted straight into the filter text between single quotes. The
-            // number is quoted like the type code, so the filter receives both as text.
-            Filtros.Condicion filtros = Filtros.Condicion.Crea($"(ggalbtip_cod:'{p_ggalbtip_cod}',n_albaran:'{p_n_albaran}')");
+            // The values are inserted into the filter text between single quotes, the type code
+            // with its quotes doubled. The number is quoted like the type code, so the filter
+            // receives both as text.
+            Filtros.Condicion filtros = Filtros.Condicion.Crea($"(ggalbtip_cod:'{Filtros.Condicion.Escapa(p_ggalbtip_cod)}',n_albaran:'{p_n_albaran}')");
             // This asks for page 1 with one element, then uses SingleOrDefault. No match gives
             // null, and a second row would throw instead of being silently dropped.
             return DameListaAlbaranes(p_empgrupo_cod, p_emp_cod, filtros, null, 1, 1).SingleOrDefault();
@@ -63,7 +64,7 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
         {
             // The address type is the only filter. The note itself is chosen through the explicit
             // type and number arguments passed to the list query.
-            Filtros.Condicion f = Filtros.Condicion.Crea($"(tipo:'{p_tipo}')");
+            Filtros.Condicion f = Filtros.Condicion.Crea($"(tipo:'{Filtros.Condicion.Escapa(p_tipo)}')");
             // As with the note header, this reads at most one row, and a missing address yields
             // null.
             return DameListaDireccion(p_empgrupo_cod, p_emp_cod, p_ggalbtip_cod, p_n_albaran, f, null, 1, 1).SingleOrDefault();

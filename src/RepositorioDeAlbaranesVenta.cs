@@ -114,10 +114,9 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
                                                                        )
         {
             // The note is found by filtering the list by type and number, so it goes through the
-            // same user visibility rules as the list. The type code is inserted as it is, between
-            // quotes, into the filter text; a value holding a quote or a parenthesis changes the
-            // filter.
-            string LL_filtro = $"(ggalbtip_cod:'{p_ggalbtip_cod}',n_albaran:'{p_n_albaran}')";
+            // same user visibility rules as the list. The type code is inserted between quotes into
+            // the filter text, with its own quotes doubled so that it stays one value.
+            string LL_filtro = $"(ggalbtip_cod:'{Condicion.Escapa(p_ggalbtip_cod)}',n_albaran:'{p_n_albaran}')";
             var LL_condiciones = Condicion.Crea( filtro: LL_filtro );
 
             // Calling through the interface goes to the interface mapping rather than straight to
@@ -191,9 +190,9 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
                                                                          , string p_tipo
                                                                          )
         {
-            // The address kind goes into the filter text between quotes without escaping, the same
-            // way as the other lookups.
-            var LL_condiciones = Condicion.Crea( filtro: "(tipo:'" + p_tipo + "')" );
+            // The address kind goes into the filter text between quotes with its quotes doubled, the
+            // same way as the other lookups.
+            var LL_condiciones = Condicion.Crea( filtro: "(tipo:'" + Condicion.Escapa(p_tipo) + "')" );
 
             var LL_listado = ((IRepositorioDeAlbaranesVenta)this).DameListaDireccion( p_empgrupo_cod: p_empgrupo_cod
                                                                                     , p_emp_cod: p_emp_cod

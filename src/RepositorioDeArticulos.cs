@@ -28,9 +28,9 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
 		// Métodos del repositorio
 		public Articulo DameArticulo(string p_empgrupo_cod, string p_emp_cod, string p_gaart_cod, int? p_ggclipr_cod, int? p_gvagente_cod, string p_tip_imagen)
 		{
-			// The code is placed between quotes in the filter text as it stands, so a quote inside
-			// it changes the condition.
-			Condicion filtro = Condicion.Crea($"(gaart_cod:'{p_gaart_cod}')");
+			// The code is placed between quotes in the filter text with its quotes doubled, so it
+			// stays one value.
+			Condicion filtro = Condicion.Crea($"(gaart_cod:'{Condicion.Escapa(p_gaart_cod)}')");
 			// Asks for page 1 with one element, so at most one row comes back; SingleOrDefault
 			// gives null when the code matches nothing.
 			return DameLista(p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, p_gvagente_cod, p_tip_imagen, filtro, null, 1, 1).Elementos.SingleOrDefault();

@@ -238,7 +238,7 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
             // Contacts are looked up by type and name through the same one-row list call. The
             // result keeps the requested key values and takes only the phone and email from the
             // row.
-            string opciones = LlamadasDalrazo.OpcionesListado(Condicion.Crea($"(contactip_cod:'{p_contactip_cod}',nombre:'{p_nombre}')"), null, 1, 1);
+            string opciones = LlamadasDalrazo.OpcionesListado(Condicion.Crea($"(contactip_cod:'{Condicion.Escapa(p_contactip_cod)}',nombre:'{Condicion.Escapa(p_nombre)}')"), null, 1, 1);
 
             return DAME_LISTA_CONTACTOS(Transaccion, p_empgrupo_cod, "V", p_ggclipr_cod, null, "CLI", idioma.CultureInfo.Name, opciones)
                         .Select(p_registro => new IRepositorioDeClientes.Contacto(
@@ -278,7 +278,7 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
         public IRepositorioDeClientes.Direccion DameDireccion(string p_empgrupo_cod, int p_ggclipr_cod, string p_tipo)
         {
             // Addresses are keyed by tipo alone for a customer, so one row per type is expected.
-            string opciones = LlamadasDalrazo.OpcionesListado(Condicion.Crea($"(tipo:'{p_tipo}')"), null, 1, 1);
+            string opciones = LlamadasDalrazo.OpcionesListado(Condicion.Crea($"(tipo:'{Condicion.Escapa(p_tipo)}')"), null, 1, 1);
 
             return DAME_LISTA_DIRECCIONES(Transaccion, p_empgrupo_cod, "V", p_ggclipr_cod, null, "CLI", idioma.CultureInfo.Name, opciones)
                         .Select(p_registro => new IRepositorioDeClientes.Direccion(
@@ -395,7 +395,7 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
         {
             // Remarks are keyed by ggobstip_cod within a customer and company. A missing type
             // yields null.
-            string opciones = LlamadasDalrazo.OpcionesListado(Condicion.Crea($"(ggobstip_cod:'{p_ggobstip_cod}')"), null, 1, 1);
+            string opciones = LlamadasDalrazo.OpcionesListado(Condicion.Crea($"(ggobstip_cod:'{Condicion.Escapa(p_ggobstip_cod)}')"), null, 1, 1);
 
             return DAME_OBSCLIENTE(Transaccion, p_empgrupo_cod, p_emp_cod, "V", p_ggclipr_cod, idioma.CultureInfo.Name, opciones)
                         .Select(p_registro => new IRepositorioDeClientes.Observacion(
@@ -531,7 +531,7 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
         {
             // The product sheet is the consumption list narrowed to one product with a one-row
             // page, so it honours the same date range and image format.
-            Condicion filtros = Condicion.Crea($"(gaart_cod:'{p_gaart_cod}')");
+            Condicion filtros = Condicion.Crea($"(gaart_cod:'{Condicion.Escapa(p_gaart_cod)}')");
 
             return DameListaConsumo(p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, p_f_consumo_des, p_f_consumo_has, p_formatoImagen,
                 p_filtros: filtros, p_orden: null, p_pagina: 1, p_elementos: 1).Elementos.SingleOrDefault();

@@ -51,7 +51,7 @@ public class RepositorioDeFacturasCompra(IUnidadDeTrabajo p_unidadDeTrabajo, Idi
         // The invoice type and number are written into filter text, which then goes through the
         // same filter path as any list request. The number is formatted with the current culture's
         // integer rules.
-        var filtros = Condicion.Crea($"(factutipo_cod:'{p_factutipo_cod}',n_factura:'{p_n_factura}')");
+        var filtros = Condicion.Crea($"(factutipo_cod:'{Condicion.Escapa(p_factutipo_cod)}',n_factura:'{p_n_factura}')");
 
         // This asks for page 1 with one element, so at most one header comes back. SingleOrDefault
         // returns null when the user cannot see the invoice or it does not exist.

@@ -132,7 +132,7 @@ public class RepositorioDeFacturasVenta(IUnidadDeTrabajo p_unidadDeTrabajo, Idio
     {
         // The invoice type and number are written into filter text and go through the normal list
         // filtering. The number is formatted with the current culture's integer rules.
-        var filtros = Condicion.Crea($"(factutipo_cod:'{p_factutipo_cod}',n_factura:'{p_n_factura}')");
+        var filtros = Condicion.Crea($"(factutipo_cod:'{Condicion.Escapa(p_factutipo_cod)}',n_factura:'{p_n_factura}')");
 
         // The sales list returns a paginated wrapper, so the single header is read from Elementos.
         // With page 1 and size 1 there is at most one element. The result is null when nothing

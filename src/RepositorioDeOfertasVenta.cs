@@ -84,7 +84,7 @@ public class RepositorioDeOfertasVenta:RepositorioDeDocumentos, IRepositorioDeOf
         // The read reuses the list query with a filter on the three keys and asks for page 1 with
         // 1 element. SingleOrDefault yields null when the quotation is not visible to this user or
         // does not exist.
-        var l_filtros = Condicion.Crea($"(ggofetip_cod:'{p_ggofetip_cod}',n_ofe:'{p_n_ofe}',n_revision:'{p_n_revision}')");
+        var l_filtros = Condicion.Crea($"(ggofetip_cod:'{Condicion.Escapa(p_ggofetip_cod)}',n_ofe:'{p_n_ofe}',n_revision:'{p_n_revision}')");
         return DameListaOfertas(p_empgrupo_cod, p_emp_cod, l_filtros, default, 1, 1).Elementos.SingleOrDefault();
     }
     public void ActualizaOferta(
@@ -302,7 +302,7 @@ public class RepositorioDeOfertasVenta:RepositorioDeDocumentos, IRepositorioDeOf
             );
     }
     public DireccionDeOferta? DameFichaDeDireccion(string p_empgrupo_cod, string p_emp_cod, string p_ggofetip_cod, int p_n_ofe, int p_n_revision, string p_tipo){
-        var l_filtros=Condicion.Crea($"(tipo:'{p_tipo}')");
+        var l_filtros=Condicion.Crea($"(tipo:'{Condicion.Escapa(p_tipo)}')");
         // Addresses are keyed by type within a revision, so filtering on tipo yields at most one.
         return DameListaDeDirecciones(p_empgrupo_cod, p_emp_cod, p_ggofetip_cod, p_n_ofe, p_n_revision, l_filtros, null, 1, 1).SingleOrDefault();
     }
@@ -638,6 +638,11 @@ public class RepositorioDeOfertasVenta:RepositorioDeDocumentos, IRepositorioDeOf
          var l_respuesta = VerificaOferta(p_empgrupo_cod, p_emp_cod, p_ggofetip_cod, p_n_ofe, p_permite);
          if (l_respuesta != VerificacionOferta.ACEPTABLE) {
             return l_respuesta;
+         }
+         // A revision that a later one superseded (HIST_SN "S") is not the last: blocked whatever
+         // p_permite says.
+         if (DameFichaOferta(p_empgrupo_cod, p_emp_cod, p_ggofetip_cod, p_n_ofe, p_n_revision)?.Hist_sn == "S") {
+            return VerificacionOferta.BLOQUEADO;
          }
         Bd.Cs_b2x_verif_pkg.VERIF_REVISION_DOCUM(
             Transaccion,

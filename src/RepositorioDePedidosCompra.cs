@@ -31,7 +31,7 @@ public class RepositorioDePedidosCompra : RepositorioDeDocumentos, IRepositorioD
         // Filters by the order type and number inside the text condition, and asks for page 1 with
         // one element. SingleOrDefault therefore yields null when the current user cannot see the
         // order or it does not exist.
-        Condicion l_condicion = Condicion.Crea($"(ggpedtip_cod:'{p_ggpedtip_cod}',n_pedido:'{p_n_pedido}')");
+        Condicion l_condicion = Condicion.Crea($"(ggpedtip_cod:'{Condicion.Escapa(p_ggpedtip_cod)}',n_pedido:'{p_n_pedido}')");
 
         return DameListaPedidos(p_empgrupo_cod, p_emp_cod, l_condicion, null, 1, 1).SingleOrDefault();
     }
@@ -181,7 +181,7 @@ public class RepositorioDePedidosCompra : RepositorioDeDocumentos, IRepositorioD
     {
         // Looks up one address by its tipo value through the general list, which returns null when
         // the order has no address of that type.
-        Condicion l_condicion = Condicion.Crea("(tipo:'" + p_tipo + "')");
+        Condicion l_condicion = Condicion.Crea("(tipo:'" + Condicion.Escapa(p_tipo) + "')");
         
         return DameListaDirecciones(p_empgrupo_cod, p_emp_cod, p_ggpedtip_cod, p_n_pedido, l_condicion, null, 1, 1).SingleOrDefault();
     }

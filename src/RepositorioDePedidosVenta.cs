@@ -40,9 +40,9 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		string p_ggpedtip_cod,
 		int p_n_pedido
 	) {
-		// The filter text is built by inserting the order type directly between quotes, so a quote
-		// inside p_ggpedtip_cod changes the filter expression.
-		Condicion filtros = Condicion.Crea($"(ggpedtip_cod:'{p_ggpedtip_cod}',n_pedido:'{p_n_pedido}')");
+		// The filter text is built by inserting the order type between quotes, with any quote
+		// inside p_ggpedtip_cod doubled.
+		Condicion filtros = Condicion.Crea($"(ggpedtip_cod:'{Condicion.Escapa(p_ggpedtip_cod)}',n_pedido:'{p_n_pedido}')");
 		// Asks for page 1 with one element and returns null when no order matches the type and
 		// number.
 		return DameListaPedidos(p_empgrupo_cod, p_emp_cod, filtros, null, 1, 1).Elementos.FirstOrDefault();
@@ -269,7 +269,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 
 	public S.Direccion DameFichaDeDireccion(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, string p_tipo)
 	{
-		Condicion filtros = Condicion.Crea("(tipo:'" + p_tipo + "')");
+		Condicion filtros = Condicion.Crea("(tipo:'" + Condicion.Escapa(p_tipo) + "')");
 		// SingleOrDefault gives null when the type has no address. It throws if more than one row
 		// comes back, although only one element is requested.
 		return this.DameListaDirecciones(p_empgrupo_cod, p_emp_cod, p_ggpedtip_cod, p_n_pedido, filtros, null, 1, 1).SingleOrDefault();

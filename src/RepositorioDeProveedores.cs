@@ -129,7 +129,7 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
         /// </summary>
         public IRepositorioDeProveedores.Direccion? DameFichaDireccion(string p_empgrupo_cod, int p_ggclipr_cod, string p_tipo)
         {
-            var filtro = Dalrazo.Filtros.Condicion.Crea($"(tipo:'" + p_tipo + "')");
+            var filtro = Dalrazo.Filtros.Condicion.Crea($"(tipo:'" + Dalrazo.Filtros.Condicion.Escapa(p_tipo) + "')");
             
 
             var direccion = DameListaDireccion(p_empgrupo_cod, p_ggclipr_cod,  filtro, null, 1, 1).SingleOrDefault();
@@ -186,7 +186,7 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
         /// </summary>
         public IRepositorioDeProveedores.Contacto? DameContacto(string p_empgrupo_cod, int p_ggclipr_cod, string p_contactip_cod,string p_nombre)
         {
-            var filtro = Condicion.Crea($"(contactip_cod:'{p_contactip_cod}',nombre:'{p_nombre}')");
+            var filtro = Condicion.Crea($"(contactip_cod:'{Condicion.Escapa(p_contactip_cod)}',nombre:'{Condicion.Escapa(p_nombre)}')");
             var contacto = DameListaContactos(p_empgrupo_cod, p_ggclipr_cod, filtro,null, 1, 1).SingleOrDefault();
 
             return contacto;

@@ -2,6 +2,7 @@ using Oracle.ManagedDataAccess.Client;
 using Dalrazo.Api.Abstracciones.B2B.Repositorios;
 using Dalrazo.Bd.Servicios;
 using Dalrazo.CasosDeUso.Atributos;
+using Dalrazo.CasosDeUso.Excepciones;
 using Dalrazo.Filtros;
 using System.Data;
 using System.Text.Json;
@@ -82,7 +83,7 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
 
                 // The function result comes back as an OracleClob, and IsNull is checked before
                 // reading Value so a missing section becomes null rather than an exception.
-                var oracleClob = (Oracle.ManagedDataAccess.Types.OracleClob)retorno.Value;
+                using var oracleClob = (Oracle.ManagedDataAccess.Types.OracleClob)retorno.Value;
                 if (oracleClob.IsNull)
                     json = null;
                 else
@@ -145,8 +146,8 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
                 p_valor.Value = json;
                 comando.Parameters.Add(p_valor);
 
-                // The procedure reports its message through this 4000-character output, but the
-                // method never reads it, so a failure reported only here reaches no caller.
+                // The procedure reports why it rejects the update through this 4000-character
+                // output, read after the call.
                 var p_mensaje_error = comando.CreateParameter();
                 p_mensaje_error.ParameterName = "P_MENSAJE_ERROR";
                 p_mensaje_error.OracleDbType = OracleDbType.Varchar2;
@@ -155,6 +156,9 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
                 comando.Parameters.Add(p_mensaje_error);
 
                 comando.ExecuteNonQuery();
+
+                if (p_mensaje_error.Value is Oracle.ManagedDataAccess.Types.OracleString { IsNull: false } l_mensaje)
+                    throw new ParametrosIncorrectosException(l_mensaje.Value);
             }
         }
     }

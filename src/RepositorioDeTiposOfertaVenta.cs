@@ -60,9 +60,8 @@ public class RepositorioDeTiposOfertaVenta : IRepositorioDeTiposOfertaVenta
         string p_ggofetip_cod
     )
     {
-        // The code is spliced into the filter text between quotes, so a code containing a quote
-        // changes the filter expression.
-        Condicion cnd = Condicion.Crea("(cod:'" + p_ggofetip_cod + "')");
+        // The code goes into the filter text between quotes, with its own quotes doubled.
+        Condicion cnd = Condicion.Crea("(cod:'" + Condicion.Escapa(p_ggofetip_cod) + "')");
 
         // Asks for page 1 with 1 element; SingleOrDefault returns null when the code does not
         // exist.

@@ -59,9 +59,8 @@ public class RepositorioDeTiposPedidoVenta : IRepositorioDeTiposPedidoVenta
         string p_ggpedtip_cod
     )
     {
-        // The code is spliced into the filter text between quotes, so a code containing a quote
-        // changes the filter expression.
-        Condicion cnd = Condicion.Crea("(cod:'" + p_ggpedtip_cod + "')");
+        // The code goes into the filter text between quotes, with its own quotes doubled.
+        Condicion cnd = Condicion.Crea("(cod:'" + Condicion.Escapa(p_ggpedtip_cod) + "')");
 
         // Asks for page 1 with 1 element; SingleOrDefault returns null when the code does not
         // exist.

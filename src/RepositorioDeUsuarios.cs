@@ -70,9 +70,8 @@ public class RepositorioDeUsuarios : IRepositorioDeUsuarios
         string p_email
     )
     {
-        // The email is spliced into the filter text, so an email containing a quote changes the
-        // filter expression.
-        Condicion cnd = Condicion.Crea("(email:'" + p_email + "')");
+        // The email goes into the filter text with its quotes doubled, so it stays one value.
+        Condicion cnd = Condicion.Crea("(email:'" + Condicion.Escapa(p_email) + "')");
 
         // Fetches page 1 with 1 element; returns null when no user has that email.
         return this.DameLista(cnd, null, 1, 1).Elementos.SingleOrDefault();
@@ -184,9 +183,9 @@ public class RepositorioDeUsuarios : IRepositorioDeUsuarios
         int p_ggclipr_cod
     )
     {
-        // Both values are spliced into the filter text; with no page or size, all matching users
-        // are returned.
-        Condicion cnd = Condicion.Crea(@$"(tip_user:'{p_tip_user}',xxx_cod:'{p_ggclipr_cod}')");
+        // Both values go into the filter text, the type with its quotes doubled; with no page or
+        // size, all matching users are returned.
+        Condicion cnd = Condicion.Crea(@$"(tip_user:'{Condicion.Escapa(p_tip_user)}',xxx_cod:'{p_ggclipr_cod}')");
 
         var xxx = this.DameLista
         (

@@ -74,11 +74,11 @@ public class PruebasDeClientes
 
         Assert.Equal(["Ana Martín", "Pedro Gil"], l_clientes.DameListaContactos("G1", 1001, todos, new Ordenacion("nombre"), null, null).Select(c => c.Nombre));
 
-        l_clientes.CreaContacto("G1", 1001, "LOG", "Eva Sol", "611", "eva@norte.es");
-        l_clientes.ActualizaContacto("G1", 1001, "LOG", "Eva Sol", [Op("test", "/telefono", "611"), Op("replace", "/telefono", "622"), Op("test", "/email", "eva@norte.es")]);
-        Assert.Equal(new Contacto("LOG", "Eva Sol", "622", "eva@norte.es"), l_clientes.DameContacto("G1", 1001, "LOG", "Eva Sol"));
-        l_clientes.ActualizaContacto("G1", 1001, "LOG", "Eva Sol", [Op("replace", "/nombre", "Rosa Vidal Soler")]);
-        Assert.Null(l_clientes.DameContacto("G1", 1001, "LOG", "Eva Sol"));
+        l_clientes.CreaContacto("G1", 1001, "LOG", "Eva O'Sol", "611", "eva@norte.es");
+        l_clientes.ActualizaContacto("G1", 1001, "LOG", "Eva O'Sol", [Op("test", "/telefono", "611"), Op("replace", "/telefono", "622"), Op("test", "/email", "eva@norte.es")]);
+        Assert.Equal(new Contacto("LOG", "Eva O'Sol", "622", "eva@norte.es"), l_clientes.DameContacto("G1", 1001, "LOG", "Eva O'Sol"));
+        l_clientes.ActualizaContacto("G1", 1001, "LOG", "Eva O'Sol", [Op("replace", "/nombre", "Rosa Vidal Soler")]);
+        Assert.Null(l_clientes.DameContacto("G1", 1001, "LOG", "Eva O'Sol"));
         Assert.Equal(new Contacto("LOG", "Rosa Vidal Soler", "622", "eva@norte.es"), l_clientes.DameContacto("G1", 1001, "LOG", "Rosa Vidal Soler"));
         Assert.Equal(VerificacionCliente.Correcto, l_clientes.VerificaContacto("G1", 1001, "LOG", "Rosa Vidal Soler"));
 

@@ -44,8 +44,8 @@ public class PruebasDeClientesProveedores
         Assert.Equal(("Muelle", "Vía Complutense 52", "España"), l_proveedores.DameFichaDireccion("G1", 2001, "ENV") is { } d ? (d.Rsocdir_nom, d.Dir, d.Paises_nom) : default);
         Assert.Empty(l_proveedores.DameListaDireccion("G1", 2002, todos, null, null, null));
 
-        Assert.Equal(["Iván Prado", "Marta Ríos"], l_proveedores.DameListaContactos("G1", 2001, todos, new Ordenacion("nombre"), null, null).Select(c => c.Nombre));
-        Assert.Equal(new Contacto("LOG", "Iván Prado", "600000005", null), l_proveedores.DameContacto("G1", 2001, "LOG", "Iván Prado"));
+        Assert.Equal(["Jordi d'Ors", "Marta Ríos"], l_proveedores.DameListaContactos("G1", 2001, todos, new Ordenacion("nombre"), null, null).Select(c => c.Nombre));
+        Assert.Equal(new Contacto("LOG", "Jordi d'Ors", "600000005", null), l_proveedores.DameContacto("G1", 2001, "LOG", "Jordi d'Ors"));
         Assert.Null(l_proveedores.DameContacto("G1", 1001, "COM", "Ana Martín"));
 
         Assert.Equal(VerificacionProveedor.Correcto, l_proveedores.VerificaContacto("G1", 2001, "COM", "Marta Ríos"));

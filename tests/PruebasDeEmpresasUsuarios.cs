@@ -15,16 +15,16 @@ public class PruebasDeEmpresasUsuarios
     {
         var l_usuarios = Peticiones.Repositorio<IRepositorioDeUsuarios>();
 
-        l_usuarios.CreaUsuario("nuevo@ejemplo.es", "B2B", "G1", "E1", "C", 1002, "JLOPEZ");
-        var l_usuario = l_usuarios.DameUsuario("nuevo@ejemplo.es");
+        l_usuarios.CreaUsuario("o'neill@ejemplo.es", "B2B", "G1", "E1", "C", 1002, "JLOPEZ");
+        var l_usuario = l_usuarios.DameUsuario("o'neill@ejemplo.es");
         Assert.Equal(("C", 1002, "JLOPEZ", "Grupo Norte", "Norte Suministros"), (l_usuario!.Tip_user, l_usuario.Xxx_cod, l_usuario.Usrnom_cod, l_usuario.Empgrupo_nom, l_usuario.Emp_nom));
 
-        l_usuarios.ActualizaUsuario("nuevo@ejemplo.es", "B2B", [new("test", "/xxx_cod", JsonSerializer.SerializeToElement("1002")), Cambio("/xxx_cod", "1003"), Cambio("/emp_cod", "E2")]);
-        l_usuario = l_usuarios.DameUsuario("nuevo@ejemplo.es");
+        l_usuarios.ActualizaUsuario("o'neill@ejemplo.es", "B2B", [new("test", "/xxx_cod", JsonSerializer.SerializeToElement("1002")), Cambio("/xxx_cod", "1003"), Cambio("/emp_cod", "E2")]);
+        l_usuario = l_usuarios.DameUsuario("o'neill@ejemplo.es");
         Assert.Equal(("C", 1003, "G1", "E2", "Norte Distribución"), (l_usuario!.Tip_user, l_usuario.Xxx_cod, l_usuario.Empgrupo_cod, l_usuario.Emp_cod, l_usuario.Emp_nom));
 
-        l_usuarios.BorraUsuario("nuevo@ejemplo.es", "B2B");
-        Assert.Null(l_usuarios.DameUsuario("nuevo@ejemplo.es"));
+        l_usuarios.BorraUsuario("o'neill@ejemplo.es", "B2B");
+        Assert.Null(l_usuarios.DameUsuario("o'neill@ejemplo.es"));
     }
 
     [Fact]

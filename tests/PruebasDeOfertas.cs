@@ -70,6 +70,7 @@ public class PruebasDeOfertas
         Assert.Equal(VerificacionOferta.BLOQUEADO, l_ofertas.VerificaRevision(G, E, "OF", 1, 2, Permite.NADA));
         Assert.Equal(VerificacionOferta.ACEPTABLE, l_ofertas.VerificaRevision(G, E, "OF", 1, 2, Permite.SOLO_SER_LIDER));
         Assert.Equal(VerificacionOferta.ACEPTABLE, l_ofertas.VerificaUltimaRevision(G, E, "OF", 1, 3, Permite.NADA));
+        Assert.Equal(VerificacionOferta.BLOQUEADO, l_ofertas.VerificaUltimaRevision(G, E, "OF", 1, 2, Permite.SOLO_SER_LIDER));
 
         l_ofertas.BorraRevision(G, E, "OF", 1, 3);
         Assert.Null(l_ofertas.DameFichaOferta(G, E, "OF", 1, 3));
