@@ -26,11 +26,11 @@ public class RepositorioDeAjustes : IRepositorioDeAjustes
     public RepositorioDeAjustes
     (
         IUnidadDeTrabajo p_unidadDeTrabajo,
-        IdiomaDePeticion idioma
+        IdiomaDePeticion p_idioma
     )
     {
         unidadDeTrabajo = p_unidadDeTrabajo;
-        this.idioma = idioma;
+        this.idioma = p_idioma;
     }
 
     /// <summary>

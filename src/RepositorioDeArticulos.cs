@@ -111,8 +111,8 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
 
 		{
 			// Upper bound on the history rows the package is asked for.
-			int p_max_contador = 120;
-			return DAME_HIST_PEDIDOS(Transaccion, p_empgrupo_cod, p_emp_cod, "V", p_gaart_cod, p_max_contador).Select(p => new IRepositorioDeArticulos.HistorialPedidos(p.DOCUMENTO, p.GAART_COD)).ToArray();
+			int max_contador = 120;
+			return DAME_HIST_PEDIDOS(Transaccion, p_empgrupo_cod, p_emp_cod, "V", p_gaart_cod, max_contador).Select(p => new IRepositorioDeArticulos.HistorialPedidos(p.DOCUMENTO, p.GAART_COD)).ToArray();
 		}
 
 		public IEnumerable<IRepositorioDeArticulos.ArticuloIndexa> DameListaArticuloIndexa(string p_empgrupo_cod, string p_emp_cod, string p_cultureInfo, string p_tip_imagen, Condicion p_filtros, Ordenacion p_orden, int? p_pagina, int? p_elementos)

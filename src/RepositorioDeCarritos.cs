@@ -42,10 +42,10 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
 
 		public Carrito DameCarrito(string p_empgrupo_cod, string p_emp_cod, IdUsuario p_id)
 		{
-			Cs_b2x_pkg.DAME_CAB_CARRITO(Transaccion, p_empgrupo_cod, p_emp_cod, "V", usuario.Ggclipr_cod, idioma.CultureInfo.Name, out var p_cpago_cod, out var p_cpago_des, out var p_importe, out var p_imp_portes, out var p_desc_pon, out var p_imp_dto, out var p_dtocom_cod, out var p_dtocom_des);
+			Cs_b2x_pkg.DAME_CAB_CARRITO(Transaccion, p_empgrupo_cod, p_emp_cod, "V", usuario.Ggclipr_cod, idioma.CultureInfo.Name, out var cpago_cod, out var cpago_des, out var importe, out var imp_portes, out var desc_pon, out var imp_dto, out var dtocom_cod, out var dtocom_des);
 			// Importe and desc_pon must come back non-null or Value throws; the other amounts
 			// default to 0 when null.
-			return new Carrito(p_cpago_cod, p_cpago_des, p_importe.Value, p_imp_portes ?? 0, p_desc_pon.Value, p_imp_dto ?? 0, p_dtocom_cod, p_dtocom_des ?? 0);
+			return new Carrito(cpago_cod, cpago_des, importe.Value, imp_portes ?? 0, desc_pon.Value, imp_dto ?? 0, dtocom_cod, dtocom_des ?? 0);
 		}
 
 		public IEnumerable<Item> DameListaItems(string p_empgrupo_cod, string p_emp_cod, IdUsuario p_id, Condicion p_filtros, Ordenacion p_orden, int? p_pagina, int? p_elementos)
@@ -68,17 +68,17 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
 		int IRepositorioDeCarritos.CreaCarrito(string p_empgrupo_cod, string p_emp_cod, IdUsuario p_id, string p_gaart_cod, decimal p_c_uni1)
 		{
 			 // Adds one line to the user's cart and returns the item number the package assigns.
-			 Cs_b2x_pkg.CREA_OFELIN_CARRITO(Transaccion, p_empgrupo_cod, p_emp_cod, "V", usuario.Ggclipr_cod, p_gaart_cod, p_c_uni1, idioma.CultureInfo.Name, out var p_N_ITEM);
-			return p_N_ITEM!.Value;
+			 Cs_b2x_pkg.CREA_OFELIN_CARRITO(Transaccion, p_empgrupo_cod, p_emp_cod, "V", usuario.Ggclipr_cod, p_gaart_cod, p_c_uni1, idioma.CultureInfo.Name, out var n_item);
+			return n_item!.Value;
 		}
 
 		public void ActualizaItemCarrito(string p_empgrupo_cod, string p_emp_cod, IdUsuario p_id, int p_n_item, JsonPatchOperacion[] p_peticion)
 		{
-			(bool Actualizado, decimal? Valor, decimal? Original) = JsonPatch.Extrae<decimal?>(p_peticion, "/c_uni1");
+			(bool Actualizado, decimal? Original, decimal? Valor) = JsonPatch.Extrae<decimal?>(p_peticion, "/c_uni1");
 			 // Sends both the original and the new quantity with "S" or "N" telling whether
 			 // /c_uni1 was present in the patch, so the package can tell an absent field from a
 			 // null one.
-			 Cs_b2x_pkg.MODIF_OFELIN_CARRITO(Transaccion, p_empgrupo_cod, p_emp_cod, "V", usuario.Ggclipr_cod, p_n_item, Original, Valor, Actualizado ? "S" : "N", idioma.CultureInfo.Name);
+			 Cs_b2x_pkg.MODIF_OFELIN_CARRITO(Transaccion, p_empgrupo_cod, p_emp_cod, "V", usuario.Ggclipr_cod, p_n_item, Valor, Original, Actualizado ? "S" : "N", idioma.CultureInfo.Name);
 		}
 
 		public void BorraItemCarrito(string p_empgrupo_cod, string p_emp_cod, IdUsuario p_id, int p_n_item)
@@ -90,8 +90,8 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
 		{
 			// Confirms the request user's cart; the external reference and server document come
 			// back as outputs and must be non-null.
-			Cs_b2x_pkg.CONFIRMA_CARRITO(Transaccion, p_empgrupo_cod, p_emp_cod, "V", usuario.Ggclipr_cod, p_comentario, idioma.CultureInfo.Name, p_rsocdir_cod, out var p_ref_externa, out var p_doc_srv);
-			return new Pedido(p_ref_externa!, p_doc_srv!.Value);
+			Cs_b2x_pkg.CONFIRMA_CARRITO(Transaccion, p_empgrupo_cod, p_emp_cod, "V", usuario.Ggclipr_cod, p_comentario, idioma.CultureInfo.Name, p_rsocdir_cod, out var ref_externa, out var doc_srv);
+			return new Pedido(ref_externa!, doc_srv!.Value);
 		}
 	}
 }

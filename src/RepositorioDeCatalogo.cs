@@ -80,7 +80,7 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
 		{
 			// Passed with today's date so that identical requests on the same day send identical
 			// arguments, which the routine can cache on.
-			Decimal k_decimalIgualA1 = 1;
+			Decimal k_cache = 1;
 			String opcionesListado = LlamadasDalrazo.OpcionesListado(p_condicion, p_orden, p_pagina, p_elementos);
 			// Catalogue filters are built without order or paging and sent separately from the
 			// listing options, so they restrict the articles before the listing options apply.
@@ -89,7 +89,7 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
 			return Dalrazo.Bd.Cs_b2x_pkg.DAME_LISTA_CATALOGO(Transaccion
 				, p_empgrupo_cod, p_emp_cod, idioma.CultureInfo.Name
 				, p_ggclipr_cod, p_gvagente_cod, p_tip_imagen
-				, DateTime.Today, k_decimalIgualA1	//Para cachear.
+				, DateTime.Today, k_cache	//Para cachear.
 				, p_lista_gaclasif, opciones_catalogo, opcionesListado
 				).Select(p => new Articulo(p.GAART_COD, p.GAART_DES, p.GAARTDES_DES, p.GAARTDES_ENRIQ, p.PR_PRECIO, p.DESCUENTO, p.CANTIDADDISPONIBLE, p.DISPONIBILIDAD, p.CANTIDADVENDIDA, p.F_DISPONIBLE, p.CLASIFPROD1, p.CLASIFPROD2, p.CLASIFPROD3, p.CLASIFPROD4, p.CLASIFPROD5, p.COLOR, p.COLORRGB, p.TALLA, p.IMAGEN, p.MONEDAS_COD, p.MONEDAS_DES, p.MONEDAS_ISO, p.PR_NETO)).ToArray();
 		}
@@ -102,14 +102,14 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
 			String opcionesListado = LlamadasDalrazo.OpcionesListado(p_filtros, p_orden, p_pagina, p_elementos);
 			// Classification filters narrow the articles counted for each filter value, while the
 			// listing options shape the list of values.
-			String k_opciones_catalogo = LlamadasDalrazo.OpcionesListado(p_filtrosClasifProd);
+			String opciones_catalogo = LlamadasDalrazo.OpcionesListado(p_filtrosClasifProd);
 
 			// p_campo names the field whose distinct values are returned, each with its article
 			// count.
 			return Dalrazo.Bd.Cs_b2x_pkg.DAME_CLASIFART_CONT_P(Transaccion
 				, p_empgrupo_cod, p_emp_cod
 				, p_campo
-				, p_lista_gaclasif_cod, k_opciones_catalogo 
+				, p_lista_gaclasif_cod, opciones_catalogo 
 				, idioma.CultureInfo.Name
 				, opcionesListado).Select(p => new ValorFiltro(p.COD, p.DESCRIP, p.IMAGEN, p.NUMART)).ToArray();
 		}

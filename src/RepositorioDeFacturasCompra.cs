@@ -16,18 +16,18 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios;
 /// Implementación del repositorio de facturas de compra.
 /// </summary>
 /// <param name="p_unidadDeTrabajo">Unidad de trabajo.</param>
-/// <param name="idioma">Idioma actual de la petición.</param>
-/// <param name="usuario">Usuario actual de la petición.</param>
+/// <param name="p_idioma">Idioma actual de la petición.</param>
+/// <param name="p_usuario">Usuario actual de la petición.</param>
 [Repositorio(typeof(IRepositorioDeFacturasCompra), ServiceLifetime.Scoped)]
-public class RepositorioDeFacturasCompra(IUnidadDeTrabajo p_unidadDeTrabajo, IdiomaDePeticion idioma, UsuarioDePeticion usuario) : IRepositorioDeFacturasCompra
+public class RepositorioDeFacturasCompra(IUnidadDeTrabajo p_unidadDeTrabajo, IdiomaDePeticion p_idioma, UsuarioDePeticion p_usuario) : IRepositorioDeFacturasCompra
 {
     /// <summary>
     /// The unit of work, language and user arrive through the primary constructor. The repository
     /// is registered as scoped, so all three belong to the current request.
     /// </summary>
     private readonly IUnidadDeTrabajo unidadDeTrabajo = p_unidadDeTrabajo;
-    private readonly IdiomaDePeticion idioma = idioma;
-    private readonly UsuarioDePeticion usuario = usuario;
+    private readonly IdiomaDePeticion idioma = p_idioma;
+    private readonly UsuarioDePeticion usuario = p_usuario;
 
     /// <summary>
     /// This is read on every call rather than stored, so each query runs on whatever transaction

@@ -19,10 +19,10 @@ public class RepositorioDeFiltrosFacturaCompra : IRepositorioDeFiltrosFacturaCom
     private IDbTransaction Transaccion => unidadDeTrabajo.Transaccion;
     private readonly IdiomaDePeticion idioma;
 
-    public RepositorioDeFiltrosFacturaCompra(IUnidadDeTrabajo p_unidadDeTrabajo, IdiomaDePeticion idioma)
+    public RepositorioDeFiltrosFacturaCompra(IUnidadDeTrabajo p_unidadDeTrabajo, IdiomaDePeticion p_idioma)
     {
         unidadDeTrabajo = p_unidadDeTrabajo;
-        this.idioma = idioma;
+        this.idioma = p_idioma;
     }
 
     public IEnumerable<IRepositorioDeFiltrosFacturaCompra.Filtro> DameLista(string p_empgrupo_cod,

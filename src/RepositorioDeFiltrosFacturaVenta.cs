@@ -19,10 +19,10 @@ public class RepositorioDeFiltrosFacturaVenta : IRepositorioDeFiltrosFacturaVent
     private readonly IdiomaDePeticion idioma;
     private IDbTransaction Transaccion => unidadDeTrabajo.Transaccion;
 
-    public RepositorioDeFiltrosFacturaVenta(IUnidadDeTrabajo p_unidadDeTrabajo, IdiomaDePeticion idioma)
+    public RepositorioDeFiltrosFacturaVenta(IUnidadDeTrabajo p_unidadDeTrabajo, IdiomaDePeticion p_idioma)
     {
         unidadDeTrabajo = p_unidadDeTrabajo;
-        this.idioma = idioma;
+        this.idioma = p_idioma;
     }
 
     public IEnumerable<IRepositorioDeFiltrosFacturaVenta.Filtro> DameLista(string p_empgrupo_cod,

@@ -72,16 +72,16 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
             // Each row keeps up to four payment days and the end-of-month flag as the package
             // returns them.
             return DAME_CONDICION(Transaccion,p_rsocial_cod,idioma.CultureInfo.Name,opciones)
-                .Select(p_registros => new IRepositorioDeRsociales.Condicion(
-                    p_registros.COD,
-                    p_registros.DESCRIP,
-                    p_registros.FPAGO_COD,
-                    p_registros.FPAGO_DES,
-                    p_registros.DIAPAG1,
-                    p_registros.DIAPAG2,
-                    p_registros.DIAPAG3,
-                    p_registros.DIAPAG4,
-                    p_registros.FIN_MES_SN
+                .Select(p_registro => new IRepositorioDeRsociales.Condicion(
+                    p_registro.COD,
+                    p_registro.DESCRIP,
+                    p_registro.FPAGO_COD,
+                    p_registro.FPAGO_DES,
+                    p_registro.DIAPAG1,
+                    p_registro.DIAPAG2,
+                    p_registro.DIAPAG3,
+                    p_registro.DIAPAG4,
+                    p_registro.FIN_MES_SN
                     ))
                 .ToArray();
         }
@@ -130,11 +130,11 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
         /// </summary>
         public IRepositorioDeRsociales.VerificacionRsocial VerificaRsocial(string p_rsocial_cod)
         {
-            decimal? p_resultado=VERIF_RSOCIAL(Transaccion, p_rsocial_cod);
+            decimal? resultado=VERIF_RSOCIAL(Transaccion, p_rsocial_cod);
 
             // 0 means correct and 2 means not found. Any other value, including null, throws
             // NotSupportedException.
-            return p_resultado switch
+            return resultado switch
             {
                 0 => IRepositorioDeRsociales.VerificacionRsocial.Correcto,
                 2 => IRepositorioDeRsociales.VerificacionRsocial.RsocialNoExiste,

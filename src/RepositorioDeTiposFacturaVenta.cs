@@ -17,10 +17,10 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
         readonly IdiomaDePeticion idioma;
         private IDbTransaction Transaccion { get => this.unidadDeTrabajo.Transaccion; }
 
-        public RepositorioDeTiposFacturaVenta(IUnidadDeTrabajo p_unidadDeTrabajo, IdiomaDePeticion idioma)
+        public RepositorioDeTiposFacturaVenta(IUnidadDeTrabajo p_unidadDeTrabajo, IdiomaDePeticion p_idioma)
         {
             this.unidadDeTrabajo = p_unidadDeTrabajo;
-            this.idioma = idioma;
+            this.idioma = p_idioma;
         }
 
         public IEnumerable<IRepositorioDeTiposFacturaVenta.TipoFacturaVenta> DameLista(string p_empgrupo_cod, Condicion p_condicion, Ordenacion p_orden, int? p_pagina, int? p_elementos)
