@@ -64,10 +64,10 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
         {
             // The address type is the only filter. The note itself is chosen through the explicit
             // type and number arguments passed to the list query.
-            Filtros.Condicion f = Filtros.Condicion.Crea($"(tipo:'{Filtros.Condicion.Escapa(p_tipo)}')");
+            Filtros.Condicion filtros = Filtros.Condicion.Crea($"(tipo:'{Filtros.Condicion.Escapa(p_tipo)}')");
             // As with the note header, this reads at most one row, and a missing address yields
             // null.
-            return DameListaDireccion(p_empgrupo_cod, p_emp_cod, p_ggalbtip_cod, p_n_albaran, f, null, 1, 1).SingleOrDefault();
+            return DameListaDireccion(p_empgrupo_cod, p_emp_cod, p_ggalbtip_cod, p_n_albaran, filtros, null, 1, 1).SingleOrDefault();
         }
 
         public IRepositorioDeAlbaranesCompra.Linea DameFichaLinea(string p_empgrupo_cod

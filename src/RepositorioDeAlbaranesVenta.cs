@@ -119,10 +119,8 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
             string LL_filtro = $"(ggalbtip_cod:'{Condicion.Escapa(p_ggalbtip_cod)}',n_albaran:'{p_n_albaran}')";
             var LL_condiciones = Condicion.Crea( filtro: LL_filtro );
 
-            // Calling through the interface goes to the interface mapping rather than straight to
-            // the class method; a page of one element is enough because type plus number pick one
-            // note.
-            var LL_listado = ((IRepositorioDeAlbaranesVenta)this).DameListaAlbaranes( p_empgrupo_cod: p_empgrupo_cod
+            // A page of one element is enough because type plus number pick one note.
+            var LL_listado = DameListaAlbaranes( p_empgrupo_cod: p_empgrupo_cod
                                                                                      , p_emp_cod: p_emp_cod
                                                                                      , p_filtros: LL_condiciones
                                                                                      , p_orden: null
@@ -194,7 +192,7 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
             // same way as the other lookups.
             var LL_condiciones = Condicion.Crea( filtro: "(tipo:'" + Condicion.Escapa(p_tipo) + "')" );
 
-            var LL_listado = ((IRepositorioDeAlbaranesVenta)this).DameListaDireccion( p_empgrupo_cod: p_empgrupo_cod
+            var LL_listado = DameListaDireccion( p_empgrupo_cod: p_empgrupo_cod
                                                                                     , p_emp_cod: p_emp_cod
                                                                                     , p_ggalbtip_cod: p_ggalbtip_cod
                                                                                     , p_n_albaran: p_n_albaran
@@ -270,7 +268,7 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
             // number.
             var LL_filtros = Condicion.Crea( filtro: $"(n_lin:'{p_n_lin}')" );
 
-            var LL_listado = ((IRepositorioDeAlbaranesVenta)this).DameListaLineas( p_empgrupo_cod: p_empgrupo_cod
+            var LL_listado = DameListaLineas( p_empgrupo_cod: p_empgrupo_cod
                                                                                  , p_emp_cod: p_emp_cod
                                                                                  , p_ggalbtip_cod: p_ggalbtip_cod
                                                                                  , p_n_albaran: p_n_albaran
@@ -379,7 +377,7 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
         {
             // The header is checked first; a line is never checked when its note is missing or not
             // visible, and that header result is returned unchanged.
-            var LL_resultado = ((IRepositorioDeAlbaranesVenta)this).VerificaAlbaran( p_empgrupo_cod: p_empgrupo_cod
+            var LL_resultado = VerificaAlbaran( p_empgrupo_cod: p_empgrupo_cod
                                                                                    , p_emp_cod: p_emp_cod
                                                                                    , p_ggalbtip_cod: p_ggalbtip_cod
                                                                                    , p_n_albaran: p_n_albaran

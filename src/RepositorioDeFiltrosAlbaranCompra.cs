@@ -63,16 +63,16 @@ public class RepositorioDeFiltrosAlbaranCompra : IRepositorioDeFiltrosAlbaranCom
              select new IRepositorioDeFiltrosAlbaranCompra.Valor(
                  p.COD,
                  p.DESCRIP,
-                 (string)null)).ToArray();
+                 null)).ToArray();
     }
 
     public IEnumerable<IRepositorioDeFiltrosAlbaranCompra.Filtro>
         DameLista(string p_empgrupo_cod,
                   string p_emp_cod)
     {
-        // Classification group 6 is also used by the sales, item and customer repositories;
+        // The tree depth limit 6 is also used by the sales, item and customer repositories;
         // changing it here alone would make purchase filters differ from the rest.
-        const int gxclagru_cod = 6;
+        const int numHojas = 6;
 
         // "ALBC" keys the purchase delivery note filters, while the sales repository uses "ALB".
         // The result is sorted by field name in memory after the call returns, and ToArray runs
@@ -82,7 +82,7 @@ public class RepositorioDeFiltrosAlbaranCompra : IRepositorioDeFiltrosAlbaranCom
                                               p_empgrupo_cod,
                                               p_emp_cod,
                                               idioma.CultureInfo.Name,
-                                              gxclagru_cod,
+                                              numHojas,
                                               "ALBC").
                  OrderBy(p => p.CAMPO)
              select new IRepositorioDeFiltrosAlbaranCompra.Filtro(
@@ -125,7 +125,7 @@ public class RepositorioDeFiltrosAlbaranCompra : IRepositorioDeFiltrosAlbaranCom
              select new IRepositorioDeFiltrosAlbaranCompra.Valor(
                  p.COD,
                  p.DESCRIP,
-                 (string)null)).ToArray();
+                 null)).ToArray();
     }
 
     /// <summary>

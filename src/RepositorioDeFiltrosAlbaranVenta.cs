@@ -60,16 +60,16 @@ public class RepositorioDeFiltrosAlbaranVenta : IRepositorioDeFiltrosAlbaranVent
              select new IRepositorioDeFiltrosAlbaranVenta.Valor(
                  p.COD,
                  p.DESCRIP,
-                 (string)null)).ToArray();
+                 null)).ToArray();
     }
 
     public IEnumerable<IRepositorioDeFiltrosAlbaranVenta.Filtro>
         DameLista(string p_empgrupo_cod,
                   string p_emp_cod)
     {
-        // Group 6 is the same classification group used by the purchase, item and customer
+        // The tree depth limit 6 is the same one used by the purchase, item and customer
         // repositories.
-        const int gxclagru_cod = 6;
+        const int numHojas = 6;
         // "ALB" keys sales delivery note filters, and purchase uses "ALBC". Rows are sorted by
         // field name in memory, and ToArray materialises them before return.
         return
@@ -77,7 +77,7 @@ public class RepositorioDeFiltrosAlbaranVenta : IRepositorioDeFiltrosAlbaranVent
                                               p_empgrupo_cod,
                                               p_emp_cod,
                                               idioma.CultureInfo.Name,
-                                              gxclagru_cod,
+                                              numHojas,
                                               "ALB").
                  OrderBy(p => p.CAMPO)
              select new IRepositorioDeFiltrosAlbaranVenta.Filtro(
@@ -118,7 +118,7 @@ public class RepositorioDeFiltrosAlbaranVenta : IRepositorioDeFiltrosAlbaranVent
              select new IRepositorioDeFiltrosAlbaranVenta.Valor(
                  p.COD,
                  p.DESCRIP,
-                 (string)null)).ToArray();
+                 null)).ToArray();
     }
 
     /// <summary>

@@ -38,9 +38,9 @@ public class RepositorioDeFiltrosArticulos : IRepositorioDeFiltrosArticulo
         DameLista(string p_empgrupo_cod,
                   string p_emp_cod)
     {
-        // Group 6 matches the delivery note and customer repositories. Unlike those calls, this
+        // The tree depth limit 6 matches the delivery note and customer repositories. Unlike those calls, this
         // one takes no document key.
-        const int gaclagru_cod = 6;
+        const int numHojas = 6;
 
         // Sorted by field name in memory after the database call, then materialised with ToArray.
         return
@@ -48,7 +48,7 @@ public class RepositorioDeFiltrosArticulos : IRepositorioDeFiltrosArticulo
                                               p_empgrupo_cod,
                                               p_emp_cod,
                                               idioma.CultureInfo.Name,
-                                              gaclagru_cod).
+                                              numHojas).
                  OrderBy(p => p.CAMPO)
              select new IRepositorioDeFiltrosArticulo.Filtro(
                  p.CAMPO,

@@ -39,9 +39,9 @@ public class RepositorioDeFiltrosClientes : IRepositorioDeFiltrosCliente
         DameLista(string p_empgrupo_cod,
                   string p_emp_cod)
     {
-        // Named like the item constant but fed to the customer procedure; group 6 is the same
+        // Fed to the customer procedure; the tree depth limit 6 is the same
         // value the other filter repositories use.
-        const int gaclagru_cod = 6;
+        const int numHojas = 6;
 
         // Rows are sorted by field name in memory and materialised with ToArray before return.
         return
@@ -49,7 +49,7 @@ public class RepositorioDeFiltrosClientes : IRepositorioDeFiltrosCliente
                                               p_empgrupo_cod,
                                               p_emp_cod,
                                               idioma.CultureInfo.Name,
-                                              gaclagru_cod).
+                                              numHojas).
                  OrderBy(p => p.CAMPO)
              select new IRepositorioDeFiltrosCliente.Filtro(
                  p.CAMPO,
