@@ -1,8 +1,8 @@
 namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios;
 using Microsoft.Extensions.DependencyInjection;
-using L = Api.Abstracciones.B2B.CasosDeUso.OfertasVenta;
+using Api.Abstracciones.B2B.CasosDeUso.OfertasVenta;
 using Api.Abstracciones.B2B.Repositorios;
-using Attribute = CasosDeUso.Atributos.RepositorioAttribute;
+using CasosDeUso.Atributos;
 using Bd;
 using Bd.Servicios;
 using Api.Abstracciones.B2B.Modelos;
@@ -21,7 +21,7 @@ using Modelos;
 /// Registered as scoped, so one instance serves one request and shares that request's unit of work
 /// and user, language and transaction with the other repositories.
 /// </summary>
-[Attribute(typeof(IRepositorioDeOfertasVenta), ServiceLifetime.Scoped)]
+[Repositorio(typeof(IRepositorioDeOfertasVenta), ServiceLifetime.Scoped)]
 public class RepositorioDeOfertasVenta:RepositorioDeDocumentos, IRepositorioDeOfertasVenta {
     IDbTransaction Transaccion => unidadDeTrabajo.Transaccion;
     public RepositorioDeOfertasVenta(IUnidadDeTrabajo p_unidadDeTrabajo, IdiomaDePeticion p_idioma, UsuarioDePeticion p_usuario):base(p_unidadDeTrabajo, p_idioma, p_usuario){}
@@ -331,7 +331,7 @@ public class RepositorioDeOfertasVenta:RepositorioDeDocumentos, IRepositorioDeOf
         string p_ggofetip_cod, 
         int p_n_ofe, 
         int p_n_revision, 
-        L.IDireccionesOfertaVentaCrea.Tipo p_tipo, 
+        IDireccionesOfertaVentaCrea.Tipo p_tipo, 
         string? p_rsocdir_nom, 
         string? p_dir, 
         string? p_cod_postal, 
@@ -506,7 +506,7 @@ public class RepositorioDeOfertasVenta:RepositorioDeDocumentos, IRepositorioDeOf
         int p_n_ofe, 
         int p_n_revision, 
         int p_capitulo, 
-        L.IValidacionesCreaLineaCapituloOfertaVenta.Campo p_campo, 
+        IValidacionesCreaLineaCapituloOfertaVenta.Campo p_campo, 
         string? p_gaart_cod, 
         string? p_descrip, 
         DateTime? p_f_entrprev,
@@ -551,7 +551,7 @@ public class RepositorioDeOfertasVenta:RepositorioDeDocumentos, IRepositorioDeOf
         int p_n_revision, 
         int? p_capitulo, 
         int? p_n_lin, 
-        L.IValidacionesActualizaLineaCapituloOfertaVenta.Campo p_campo,
+        IValidacionesActualizaLineaCapituloOfertaVenta.Campo p_campo,
         string? p_gaart_cod, 
         string? p_descrip, 
         DateTime? p_f_entrprev,
@@ -721,13 +721,13 @@ public class RepositorioDeOfertasVenta:RepositorioDeDocumentos, IRepositorioDeOf
         int p_n_revision, 
         int p_ggclipr_cod, 
         DateTime p_f_ofe, 
-        L.IRevisionesOfertaVentaCopia.RecalculaPreciosYDescuentos p_recalcula
+        IRevisionesOfertaVentaCopia.RecalculaPreciosYDescuentos p_recalcula
     ){
         // MANTIENE is sent as "FIJA" and RECALCULA as "RECALCULA". Any other enum value throws
         // before the database is touched.
         var l_recalcula = p_recalcula switch {
-            L.IRevisionesOfertaVentaCopia.RecalculaPreciosYDescuentos.RECALCULA=>"RECALCULA",
-            L.IRevisionesOfertaVentaCopia.RecalculaPreciosYDescuentos.MANTIENE=>"FIJA",
+            IRevisionesOfertaVentaCopia.RecalculaPreciosYDescuentos.RECALCULA=>"RECALCULA",
+            IRevisionesOfertaVentaCopia.RecalculaPreciosYDescuentos.MANTIENE=>"FIJA",
             _=> throw new NotSupportedException()
         };
         Bd.Cs_b2x_pkg.COPIA_OFERTA(
@@ -882,7 +882,7 @@ public class RepositorioDeOfertasVenta:RepositorioDeDocumentos, IRepositorioDeOf
                 };
    }
    public VerificacionOferta VerifExisteDir(string p_empgrupo_cod, string p_emp_cod, string p_ggofetip_cod, int p_n_ofe,
-        int p_n_revision, L.IDireccionesOfertaVentaCrea.Tipo p_tipo ){
+        int p_n_revision, IDireccionesOfertaVentaCrea.Tipo p_tipo ){
 
         var l_respuesta =this.DameFichaDeDireccion(p_empgrupo_cod, p_emp_cod, p_ggofetip_cod, p_n_ofe,
         p_n_revision, p_tipo.ValorEnum());

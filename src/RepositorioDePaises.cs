@@ -3,8 +3,7 @@ using Dalrazo.Bd.Servicios;
 using Dalrazo.CasosDeUso.Atributos;
 using Dalrazo.Idiomas.Modelos;
 using System.Data;
-using ns = Dalrazo.Bd;
-using snp = Dalrazo.Api.Abstracciones.B2B.Repositorios;
+using Dalrazo.Bd;
 namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios;
 using Filtros;
 using System.Linq;
@@ -45,7 +44,7 @@ public class RepositorioDePaises : IRepositorioDePaises
 
         // ToArray reads every row while the current transaction is still the one in use, instead
         // of leaving the query to run later.
-        return ns::Cs_b2x_pkg.DAME_LISTA_PAISES(Transaccion, l_filtro).Select(p => new IRepositorioDePaises.Pais(p.PAISES_COD, p.PAISES_NOM)).ToArray();
+        return Cs_b2x_pkg.DAME_LISTA_PAISES(Transaccion, l_filtro).Select(p => new IRepositorioDePaises.Pais(p.PAISES_COD, p.PAISES_NOM)).ToArray();
     }
 
     public System.Collections.Generic.IEnumerable<IRepositorioDePaises.Poblacion> DameListaDePoblaciones(string p_paises_cod, string p_provi_cod, Condicion p_condicion, Ordenacion p_orden, int? p_pagina, int? p_elementos)
@@ -54,6 +53,6 @@ public class RepositorioDePaises : IRepositorioDePaises
 
         // Towns are limited to the given country and province codes before the caller's filter,
         // ordering and paging apply.
-        return ns::Cs_b2x_pkg.DAME_LISTA_POBLAC(Transaccion, p_paises_cod, p_provi_cod, l_filtro).Select(p => new IRepositorioDePaises.Poblacion(p.POBLAC_COD, p.POBLAC_NOM, p.COD_POSTAL)).ToArray();
+        return Cs_b2x_pkg.DAME_LISTA_POBLAC(Transaccion, p_paises_cod, p_provi_cod, l_filtro).Select(p => new IRepositorioDePaises.Poblacion(p.POBLAC_COD, p.POBLAC_NOM, p.COD_POSTAL)).ToArray();
     }
 }

@@ -6,17 +6,17 @@ using Dalrazo.CasosDeUso.Atributos;
 using Dalrazo.Filtros;
 using Dalrazo.Idiomas.Modelos;
 using static Dalrazo.Api.Abstracciones.B2B.Repositorios.IRepositorioDePedidosCompra;
-using ns = Dalrazo.Bd;
+using Dalrazo.Bd;
 namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios;
 
 [Repositorio(typeof(IRepositorioDePedidosCompra), ServiceLifetime.Scoped)]
 public class RepositorioDePedidosCompra : RepositorioDeDocumentos, IRepositorioDePedidosCompra
 {
     /// <summary>
-    /// Hides the base property. It re-reads the unit of work's current transaction on every access,
+    /// Re-reads the unit of work's current transaction on every access,
     /// so each call joins whatever transaction is open at that moment.
     /// </summary>
-    new private System.Data.IDbTransaction Transaccion {
+    private System.Data.IDbTransaction Transaccion {
         get { return unidadDeTrabajo.Transaccion; }
     }
 
@@ -44,7 +44,7 @@ public class RepositorioDePedidosCompra : RepositorioDeDocumentos, IRepositorioD
         // in the request culture. No ToArray is applied, so the mapping runs each time the result
         // is enumerated. A null in any column read with !.Value throws InvalidOperationException
         // at that moment, not here.
-        return ns.Cs_b2x_pkg.DAME_LISTA_PEDIDO(Transaccion, p_empgrupo_cod, p_emp_cod, "C", usuario.Ggclipr_cod, usuario.Gvagente_cod, usuario.Usrnom_cod, idioma.CultureInfo.Name, l_filtro).Select(p => new IRepositorioDePedidosCompra.Pedido
+        return Cs_b2x_pkg.DAME_LISTA_PEDIDO(Transaccion, p_empgrupo_cod, p_emp_cod, "C", usuario.Ggclipr_cod, usuario.Gvagente_cod, usuario.Usrnom_cod, idioma.CultureInfo.Name, l_filtro).Select(p => new IRepositorioDePedidosCompra.Pedido
         (
             GGPEDTIP_COD: p.GGPEDTIP_COD,
             GGPEDTIP_DES: p.GGPEDTIP_DES,
@@ -87,7 +87,7 @@ public class RepositorioDePedidosCompra : RepositorioDeDocumentos, IRepositorioD
     /// </summary>
     public VerificacionPedido Verificapedido(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, Permite p_permite)
     {
-        ns.Cs_b2x_verif_pkg.VERIF_CAB_DOCUM(Transaccion, p_empgrupo_cod, p_emp_cod, "C"   , p_ggpedtip_cod, p_n_pedido   , "PED", usuario.Ggclipr_cod, usuario.Usrnom_cod, out decimal? l_resultado);
+        Cs_b2x_verif_pkg.VERIF_CAB_DOCUM(Transaccion, p_empgrupo_cod, p_emp_cod, "C"   , p_ggpedtip_cod, p_n_pedido   , "PED", usuario.Ggclipr_cod, usuario.Usrnom_cod, out decimal? l_resultado);
 
         // Result 3 is the one code whose meaning depends on the action: it blocks borVenta as
         // esPedidoDeVenta but counts as ok for reClonar. Codes 0, 1 and 2 map the same way in both
@@ -127,7 +127,7 @@ public class RepositorioDePedidosCompra : RepositorioDeDocumentos, IRepositorioD
         // The two null arguments go in the positions between the order number and the line number.
         // The line result then uses the same mapping as the header, including the action-dependent
         // code 3.
-        ns.Cs_b2x_verif_pkg.VERIF_LINEA_DOCUM(Transaccion, p_empgrupo_cod, p_emp_cod, "C"   , p_ggpedtip_cod, p_n_pedido, null, null, p_n_linea, "PED", usuario.Ggclipr_cod, usuario.Usrnom_cod, out decimal? l_resultado);
+        Cs_b2x_verif_pkg.VERIF_LINEA_DOCUM(Transaccion, p_empgrupo_cod, p_emp_cod, "C"   , p_ggpedtip_cod, p_n_pedido, null, null, p_n_linea, "PED", usuario.Ggclipr_cod, usuario.Usrnom_cod, out decimal? l_resultado);
 
         return p_permite switch
         {
@@ -158,7 +158,7 @@ public class RepositorioDePedidosCompra : RepositorioDeDocumentos, IRepositorioD
 
         // Returns every address attached to the order, filtered and paged by the caller's
         // condition. Text comes back in the request culture.
-        return ns::Cs_b2x_pkg.DAME_LISTA_DIRDOCUM(Transaccion, p_empgrupo_cod, p_emp_cod, "C", "PED", p_ggpedtip_cod, p_n_pedido, null, idioma.CultureInfo.Name, l_filtro).Select(d => new IRepositorioDePedidosCompra.Direccion(
+        return Cs_b2x_pkg.DAME_LISTA_DIRDOCUM(Transaccion, p_empgrupo_cod, p_emp_cod, "C", "PED", p_ggpedtip_cod, p_n_pedido, null, idioma.CultureInfo.Name, l_filtro).Select(d => new IRepositorioDePedidosCompra.Direccion(
                     TIPO           : d.TIPO   ,
                     RSOCDIR_COD    : d.RSOCDIR_COD,
                     RSOCDIR_NOM    : d.RSOCDIR_NOM,
@@ -193,7 +193,7 @@ public class RepositorioDePedidosCompra : RepositorioDeDocumentos, IRepositorioD
         // Quantities, price, average discount, amount and expected delivery date must come back
         // non-null, or the !.Value reads throw while enumerating. F_DISPONIBLE and DISPONIBILIDAD
         // are passed through as returned.
-        return ns::Cs_b2x_pkg.DAME_LINEAS_PED(Transaccion, p_empgrupo_cod, p_emp_cod, "C", p_ggpedtip_cod, p_n_pedido, idioma.CultureInfo.Name, l_filtro).Select(l => new IRepositorioDePedidosCompra.Linea(
+        return Cs_b2x_pkg.DAME_LINEAS_PED(Transaccion, p_empgrupo_cod, p_emp_cod, "C", p_ggpedtip_cod, p_n_pedido, idioma.CultureInfo.Name, l_filtro).Select(l => new IRepositorioDePedidosCompra.Linea(
                     N_LIN         : l.N_LIN!.Value        ,          	
                     GAART_COD     : l.GAART_COD,
                     GAART_DES     : l.GAART_DES,
@@ -234,7 +234,7 @@ public class RepositorioDePedidosCompra : RepositorioDeDocumentos, IRepositorioD
 
         // The null argument fills the same position as in the address and surcharge calls. The
         // three amounts are required non-null, as they are for surcharges.
-        return ns::Cs_b2x_pkg.DAME_DTOS_PIE(Transaccion, p_empgrupo_cod, p_emp_cod, "C", "PED", p_ggpedtip_cod, p_n_pedido, null, idioma.CultureInfo.Name, l_filtro).Select(d =>
+        return Cs_b2x_pkg.DAME_DTOS_PIE(Transaccion, p_empgrupo_cod, p_emp_cod, "C", "PED", p_ggpedtip_cod, p_n_pedido, null, idioma.CultureInfo.Name, l_filtro).Select(d =>
             new IRepositorioDePedidosCompra.DesRec(d.GGDTOTIP_COD, d.GGDTOTIP_DES, d.BASE!.Value, d.PJ_DTO!.Value, d.IMPORTE!.Value, d.MONEDAS_COD, d.MONEDAS_DES, d.MONEDAS_ISO));
     }
 
@@ -245,7 +245,7 @@ public class RepositorioDePedidosCompra : RepositorioDeDocumentos, IRepositorioD
         // Surcharges come back with the same column names as discounts, GGDTOTIP_COD and PJ_DTO
         // included, so both lists share the DesRec shape. BASE, PJ_DTO and IMPORTE must be
         // non-null for every row.
-        return ns::Cs_b2x_pkg.DAME_REC_PIE(Transaccion, p_empgrupo_cod, p_emp_cod, "C", "PED", p_ggpedtip_cod, p_n_pedido, null, idioma.CultureInfo.Name, l_filtro).Select(d =>
+        return Cs_b2x_pkg.DAME_REC_PIE(Transaccion, p_empgrupo_cod, p_emp_cod, "C", "PED", p_ggpedtip_cod, p_n_pedido, null, idioma.CultureInfo.Name, l_filtro).Select(d =>
             new IRepositorioDePedidosCompra.DesRec(d.GGDTOTIP_COD, d.GGDTOTIP_DES, d.BASE!.Value, d.PJ_DTO!.Value, d.IMPORTE!.Value, d.MONEDAS_COD, d.MONEDAS_DES, d.MONEDAS_ISO));
     }
 }

@@ -14,19 +14,15 @@ using Dalrazo.Filtros;
 using Dalrazo.Jsons.Modelos;
 using Dalrazo.Api.Abstracciones.B2B.Repositorios;
 using Dalrazo.Api.Abstracciones.B2B.Modelos;
-using S = Dalrazo.Api.Abstracciones.B2B.Repositorios.IRepositorioDePedidosVenta;
 
-using T = Dalrazo.Api.Abstracciones.B2B.CasosDeUso.PedidosVenta.IDireccionesPedidosVentaCrea;
-using PI = Dalrazo.Api.Abstracciones.B2B.CasosDeUso.PedidosVenta.IValidacionesActualizaLineaPedidoVenta;
-using CL = Dalrazo.Api.Abstracciones.B2B.CasosDeUso.PedidosVenta.IValidacionesCreaLineaPedidoVenta;
-using RC = Dalrazo.Api.Abstracciones.B2B.CasosDeUso.PedidosVenta.IPedidosVentaCopia;
+using Dalrazo.Api.Abstracciones.B2B.CasosDeUso.PedidosVenta;
 using Dalrazo.CasosDeUso.Atributos;
 using Microsoft.Extensions.DependencyInjection;
 using Dalrazo.Modelos;
 
 
 [Repositorio(typeof(IRepositorioDePedidosVenta), ServiceLifetime.Scoped)]
-public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
+public class RepositorioDePedidosVenta : RepositorioDeDocumentos, IRepositorioDePedidosVenta {
 
 	IDbTransaction Transaccion => unidadDeTrabajo.Transaccion;
 
@@ -34,7 +30,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		: base(p_unidadDeTrabajo, p_idioma, p_usuario)
 	{ }
 
-	public S.Pedido DameFichaPedido(
+	public IRepositorioDePedidosVenta.Pedido DameFichaPedido(
 		string p_empgrupo_cod,
 		string p_emp_cod,
 		string p_ggpedtip_cod,
@@ -48,7 +44,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		return DameListaPedidos(p_empgrupo_cod, p_emp_cod, filtros, null, 1, 1).Elementos.FirstOrDefault();
 	}
 
-	public ListadoPaginado<S.Pedido> DameListaPedidos(
+	public ListadoPaginado<IRepositorioDePedidosVenta.Pedido> DameListaPedidos(
 		string p_empgrupo_cod,
 		string p_emp_cod,
 		Condicion p_filtros,
@@ -61,7 +57,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		string opciones = LlamadasDalrazo.OpcionesCarga(p_filtros, p_orden, p_pagina, p_elementos);
 		// "V" selects the sales side in every procedure call in this class. Client, agent and user
 		// of the request are passed so the procedure can limit which orders are listed.
-		IEnumerable<S.Pedido> pedidos = DAME_LISTA_PEDIDO(
+		IEnumerable<IRepositorioDePedidosVenta.Pedido> pedidos = DAME_LISTA_PEDIDO(
 			Transaccion,
 			p_empgrupo_cod,
 			p_emp_cod,
@@ -71,7 +67,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 			usuario.Usrnom_cod,
 			idioma.CultureInfo.Name,
 			opciones)
-		.Select(p => new S.Pedido(
+		.Select(p => new IRepositorioDePedidosVenta.Pedido(
 			Ggpedtip_cod: p.GGPEDTIP_COD,
 			Ggpedtip_des: p.GGPEDTIP_DES,
 			N_pedido: p.N_PEDIDO.Value,
@@ -112,7 +108,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 	/// Reads the access code for an order header for the requesting client and user, with "PED" as
 	/// the document kind.
 	/// </summary>
-	public S.VerificacionPedido Verificapedido(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, S.Permite p_permite)
+	public IRepositorioDePedidosVenta.VerificacionPedido Verificapedido(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, IRepositorioDePedidosVenta.Permite p_permite)
 	{
 		decimal? filtra = null;
 		VERIF_CAB_DOCUM(
@@ -132,22 +128,22 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		// code throws, as does an unknown Permite value.
 		return p_permite switch
 		{
-			S.Permite.SoloLectura =>
+			IRepositorioDePedidosVenta.Permite.SoloLectura =>
 				filtra switch
 				{
-					0 => S.VerificacionPedido.Permitido,
-					1 => S.VerificacionPedido.SinAcceso,
-					2 => S.VerificacionPedido.SoloDatosVisibles,
-					3 => S.VerificacionPedido.Permitido,
+					0 => IRepositorioDePedidosVenta.VerificacionPedido.Permitido,
+					1 => IRepositorioDePedidosVenta.VerificacionPedido.SinAcceso,
+					2 => IRepositorioDePedidosVenta.VerificacionPedido.SoloDatosVisibles,
+					3 => IRepositorioDePedidosVenta.VerificacionPedido.Permitido,
 					_ => throw new NotSupportedException(),
 				},
-			S.Permite.Escritura =>
+			IRepositorioDePedidosVenta.Permite.Escritura =>
 				filtra switch
 				{
-					0 => S.VerificacionPedido.Permitido,
-					1 => S.VerificacionPedido.SinAcceso,
-					2 => S.VerificacionPedido.SoloDatosVisibles,
-					3 => S.VerificacionPedido.SinAcceso,
+					0 => IRepositorioDePedidosVenta.VerificacionPedido.Permitido,
+					1 => IRepositorioDePedidosVenta.VerificacionPedido.SinAcceso,
+					2 => IRepositorioDePedidosVenta.VerificacionPedido.SoloDatosVisibles,
+					3 => IRepositorioDePedidosVenta.VerificacionPedido.SinAcceso,
 					_ => throw new NotSupportedException(),
 				},
 			_ =>
@@ -156,18 +152,18 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 	}
 
 
-	public S.VerificacionPedido VerificaLinea(
+	public IRepositorioDePedidosVenta.VerificacionPedido VerificaLinea(
 		string p_empgrupo_cod,
 		string p_emp_cod,
 		string p_ggpedtip_cod,
 		int p_n_pedido,
 		int p_n_linea,
-		S.Permite p_permite)
+		IRepositorioDePedidosVenta.Permite p_permite)
 	{
 		// The line is checked only once the order header passes. A denied or restricted header
 		// result is returned as it stands, without calling the line check.
-		S.VerificacionPedido verificaPedido = Verificapedido(p_empgrupo_cod, p_emp_cod, p_ggpedtip_cod, p_n_pedido, p_permite);
-		if(verificaPedido != S.VerificacionPedido.Permitido) return verificaPedido;
+		IRepositorioDePedidosVenta.VerificacionPedido verificaPedido = Verificapedido(p_empgrupo_cod, p_emp_cod, p_ggpedtip_cod, p_n_pedido, p_permite);
+		if(verificaPedido != IRepositorioDePedidosVenta.VerificacionPedido.Permitido) return verificaPedido;
 		decimal? filtra = null;
 		VERIF_LINEA_DOCUM(
 			Transaccion,
@@ -188,22 +184,22 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		// it.
 		return p_permite switch
 		{
-			S.Permite.SoloLectura =>
+			IRepositorioDePedidosVenta.Permite.SoloLectura =>
 				filtra switch
 				{
-					0 => S.VerificacionPedido.Permitido,
-					1 => S.VerificacionPedido.SinAcceso,
-					2 => S.VerificacionPedido.SoloDatosVisibles,
-					3 => S.VerificacionPedido.Permitido,
+					0 => IRepositorioDePedidosVenta.VerificacionPedido.Permitido,
+					1 => IRepositorioDePedidosVenta.VerificacionPedido.SinAcceso,
+					2 => IRepositorioDePedidosVenta.VerificacionPedido.SoloDatosVisibles,
+					3 => IRepositorioDePedidosVenta.VerificacionPedido.Permitido,
 					_ => throw new NotSupportedException(),
 				},
-			S.Permite.Escritura =>
+			IRepositorioDePedidosVenta.Permite.Escritura =>
 				filtra switch
 				{
-					0 => S.VerificacionPedido.Permitido,
-					1 => S.VerificacionPedido.SinAcceso,
-					2 => S.VerificacionPedido.SoloDatosVisibles,
-					3 => S.VerificacionPedido.SinAcceso,
+					0 => IRepositorioDePedidosVenta.VerificacionPedido.Permitido,
+					1 => IRepositorioDePedidosVenta.VerificacionPedido.SinAcceso,
+					2 => IRepositorioDePedidosVenta.VerificacionPedido.SoloDatosVisibles,
+					3 => IRepositorioDePedidosVenta.VerificacionPedido.SinAcceso,
 					_ => throw new NotSupportedException(),
 				},
 			_ =>
@@ -215,14 +211,14 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 	/// Used before creating an address. A missing address of this type allows the create; an
 	/// existing one yields SoloDatosVisibles, so a second address of the same type is refused.
 	/// </summary>
-	public S.VerificacionPedido VerifExisteDir(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, T.Tipo p_tipo) =>
+	public IRepositorioDePedidosVenta.VerificacionPedido VerifExisteDir(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, IDireccionesPedidosVentaCrea.Tipo p_tipo) =>
 		DameFichaDeDireccion(p_empgrupo_cod, p_emp_cod, p_ggpedtip_cod, p_n_pedido, p_tipo.ValorEnum()) switch
 		{
-			null => S.VerificacionPedido.Permitido,
-			_ => S.VerificacionPedido.SoloDatosVisibles
+			null => IRepositorioDePedidosVenta.VerificacionPedido.Permitido,
+			_ => IRepositorioDePedidosVenta.VerificacionPedido.SoloDatosVisibles
 		};
 
-	public IEnumerable<S.Direccion> DameListaDirecciones(
+	public IEnumerable<IRepositorioDePedidosVenta.Direccion> DameListaDirecciones(
 		string p_empgrupo_cod,
 		string p_emp_cod,
 		string p_ggpedtip_cod,
@@ -235,7 +231,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		// Listings of addresses, lines, discounts and surcharges use OpcionesListado, while the
 		// order list uses OpcionesCarga.
 		string opciones = LlamadasDalrazo.OpcionesListado(p_filtros, p_orden, p_pagina, p_elementos);
-		IEnumerable<S.Direccion> LineasDireccion = DAME_LISTA_DIRDOCUM(
+		IEnumerable<IRepositorioDePedidosVenta.Direccion> LineasDireccion = DAME_LISTA_DIRDOCUM(
 			Transaccion,
 			p_empgrupo_cod, 
 			p_emp_cod, 
@@ -246,7 +242,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 			null,
 			idioma.CultureInfo.Name,
 			opciones
-		).Select(d => new S.Direccion(
+		).Select(d => new IRepositorioDePedidosVenta.Direccion(
 			Tipo :d.TIPO,
 			RSocdir_cod: d.RSOCDIR_COD, 
 			RSocdir_nom: d.RSOCDIR_NOM, 
@@ -267,7 +263,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		return LineasDireccion;
 	}
 
-	public S.Direccion DameFichaDeDireccion(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, string p_tipo)
+	public IRepositorioDePedidosVenta.Direccion DameFichaDeDireccion(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, string p_tipo)
 	{
 		Condicion filtros = Condicion.Crea("(tipo:'" + Condicion.Escapa(p_tipo) + "')");
 		// SingleOrDefault gives null when the type has no address. It throws if more than one row
@@ -275,7 +271,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		return this.DameListaDirecciones(p_empgrupo_cod, p_emp_cod, p_ggpedtip_cod, p_n_pedido, filtros, null, 1, 1).SingleOrDefault();
 	}
 
-	public IEnumerable<S.Linea> DameListaLineas(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, Condicion p_filtros, Ordenacion p_orden, int? p_pagina, int? p_elementos)
+	public IEnumerable<IRepositorioDePedidosVenta.Linea> DameListaLineas(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, Condicion p_filtros, Ordenacion p_orden, int? p_pagina, int? p_elementos)
 	{
 		string opciones = LlamadasDalrazo.OpcionesListado(p_filtros, p_orden, p_pagina, p_elementos);
 
@@ -288,7 +284,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 			p_n_pedido,
 			idioma.CultureInfo.Name,
 			opciones
-		).Select(l => new S.Linea(
+		).Select(l => new IRepositorioDePedidosVenta.Linea(
 			N_lin: l.N_LIN.Value,
 			Gaart_cod: l.GAART_COD,
 			Gaart_des: l.GAART_DES,
@@ -313,14 +309,14 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		));
 	}
 
-	public S.Linea DameFichaLinea(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, int p_n_lin)
+	public IRepositorioDePedidosVenta.Linea DameFichaLinea(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, int p_n_lin)
 	{
 		Condicion filtros = Condicion.Crea($"(n_lin:'{p_n_lin}')");
 		// Returns null when the order has no line with this number.
 		return this.DameListaLineas(p_empgrupo_cod, p_emp_cod, p_ggpedtip_cod, p_n_pedido, filtros, null, 1, 1).SingleOrDefault();
 	}
 
-	public IEnumerable<S.DesRec> DameListaDescuentos(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, Condicion p_filtros, Ordenacion p_orden, int? p_pagina, int? p_elementos)
+	public IEnumerable<IRepositorioDePedidosVenta.DesRec> DameListaDescuentos(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, Condicion p_filtros, Ordenacion p_orden, int? p_pagina, int? p_elementos)
 	{
 		string opciones = LlamadasDalrazo.OpcionesListado(p_filtros, p_orden, p_pagina, p_elementos);
 		return DAME_DTOS_PIE(
@@ -334,7 +330,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 			null, 
 			idioma.CultureInfo.Name,
 			opciones
-		).Select(d => new S.DesRec(
+		).Select(d => new IRepositorioDePedidosVenta.DesRec(
 			GGdtotip_cod: d.GGDTOTIP_COD,
 			GGdtotip_des: d.GGDTOTIP_DES,
 			Base: d.BASE.Value,
@@ -351,7 +347,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		string p_emp_cod, 
 		string p_ggpedtip_cod, 
 		int p_n_pedido, 
-		T.Tipo p_tipo, 
+		IDireccionesPedidosVentaCrea.Tipo p_tipo, 
 		string p_rsocdir_nom, 
 		string p_Dir, 
 		string p_Cod_postal, 
@@ -491,7 +487,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		);
 	}
 
-	public S.LineaDeValidacion ActualizaLineaValidacion(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, int? p_n_lin, PI.Campo p_campo, string p_gaart_cod, string p_descrip, DateTime? p_f_entrprev, decimal? p_c_uni1, decimal? p_pr_precio)
+	public IRepositorioDePedidosVenta.LineaDeValidacion ActualizaLineaValidacion(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, int? p_n_lin, IValidacionesActualizaLineaPedidoVenta.Campo p_campo, string p_gaart_cod, string p_descrip, DateTime? p_f_entrprev, decimal? p_c_uni1, decimal? p_pr_precio)
 	{
 		// Asks the procedure to check or complete a line value without saving it. The field name
 		// is sent in upper case, and the procedure returns warnings, errors and recalculated date,
@@ -518,7 +514,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 			out string motivo, 
 			out string descrip
 		);
-		return new S.LineaDeValidacion(
+		return new IRepositorioDePedidosVenta.LineaDeValidacion(
 			n_lin: p_n_lin,
 			msgWarning: msgWARNING, 
 			msgError: msgERROR, 
@@ -530,7 +526,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		);
 	}
 
-	public S.LineaDeValidacion DameLineaValidacion(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, CL.Campo p_campo, string p_gaart_cod, string p_descrip, DateTime? p_f_entrprev, decimal p_c_uni1, decimal p_pr_precio)
+	public IRepositorioDePedidosVenta.LineaDeValidacion DameLineaValidacion(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, IValidacionesCreaLineaPedidoVenta.Campo p_campo, string p_gaart_cod, string p_descrip, DateTime? p_f_entrprev, decimal p_c_uni1, decimal p_pr_precio)
 	{
 		// Same check as for an existing line but with no line number, used while a new line is
 		// being created. p_descrip is not passed to the procedure.
@@ -556,7 +552,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 			out string motivo, 
 			out string descrip
 		);
-		return new S.LineaDeValidacion(null, msgWarning: msgWARNING, msgError: msgERROR, pr_precio: pr_precio, c_uni1: c_uni1, F_entrPrev: f_entrPrev, descrip: descrip, motivo: motivo);
+		return new IRepositorioDePedidosVenta.LineaDeValidacion(null, msgWarning: msgWARNING, msgError: msgERROR, pr_precio: pr_precio, c_uni1: c_uni1, F_entrPrev: f_entrPrev, descrip: descrip, motivo: motivo);
 	}
 
 	public void ActualizaLinea(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, int p_n_lin, JsonPatchOperacion[] p_peticion)
@@ -647,21 +643,21 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		return n_lin.Value;
 	}
 
-	public S.Pedido CopiaPedido(
+	public IRepositorioDePedidosVenta.Pedido CopiaPedido(
 		string p_empgrupo_cod,
 		string p_emp_cod,
 		string p_ggpedtip_cod,
 		int p_n_pedido,
 		int p_ggclipr_cod,
 		DateTime p_f_ped,
-		RC.RecalculaPreciosYDescuentos p_recalcula
+		IPedidosVentaCopia.RecalculaPreciosYDescuentos p_recalcula
 	) {
 		// "RECALCULA" makes the copy recompute prices and discounts, and "FIJA" keeps those of the
 		// source order.
 		string recalcula = p_recalcula switch 
 		{
-			RC.RecalculaPreciosYDescuentos.SiRecalcula => "RECALCULA",
-			RC.RecalculaPreciosYDescuentos.NoRecalcula => "FIJA",
+			IPedidosVentaCopia.RecalculaPreciosYDescuentos.SiRecalcula => "RECALCULA",
+			IPedidosVentaCopia.RecalculaPreciosYDescuentos.NoRecalcula => "FIJA",
 			_ => throw new NotSupportedException()
 		};
 		COPIA_PEDIDO(
@@ -692,7 +688,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		BORRA_PEDIDO(Transaccion, p_empgrupo_cod, p_emp_cod, "V", p_ggpedtip_cod, p_n_pedido, idioma.CultureInfo.Name);
 	}
 
-	public S.Pedido CreaPedido(
+	public IRepositorioDePedidosVenta.Pedido CreaPedido(
 		string p_empgrupo_cod,
 		string p_emp_cod,
 		string p_ggpedtip_cod,
@@ -704,9 +700,9 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		string p_atte,
 		string p_su_ref_ped,
 		string p_comentario,
-		S.PedidoDireccion p_dirEnv,
-		S.PedidoDireccion p_dirFac,
-		S.LineaDeNuevoPedido[] p_lineas
+		IRepositorioDePedidosVenta.PedidoDireccion p_dirEnv,
+		IRepositorioDePedidosVenta.PedidoDireccion p_dirFac,
+		IRepositorioDePedidosVenta.LineaDeNuevoPedido[] p_lineas
 	)
 	{
 		// Creation runs in three steps on the same transaction: header with addresses, then each
@@ -761,8 +757,8 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		string p_atte,
 		string p_su_ref_ped,
 		string p_comentario,
-		S.PedidoDireccion p_dirEnv,
-		S.PedidoDireccion p_dirFac
+		IRepositorioDePedidosVenta.PedidoDireccion p_dirEnv,
+		IRepositorioDePedidosVenta.PedidoDireccion p_dirFac
 	) {
 		// A missing address is passed as null. An address with a code reuses that code, and one
 		// without a code is first created for the client under "ENV" so its new code can be linked
@@ -908,7 +904,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 	/// <summary>
 	/// Same shape as discounts, read from the surcharge procedure.
 	/// </summary>
-	public IEnumerable<S.DesRec> DameListaRegargos(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, Condicion p_filtros, Ordenacion p_orden, int? p_pagina, int? p_elementos)
+	public IEnumerable<IRepositorioDePedidosVenta.DesRec> DameListaRegargos(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, Condicion p_filtros, Ordenacion p_orden, int? p_pagina, int? p_elementos)
 	{
 		string opciones = LlamadasDalrazo.OpcionesListado(p_filtros, p_orden, p_pagina, p_elementos);
 		return DAME_REC_PIE(
@@ -922,7 +918,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 			null,
 			idioma.CultureInfo.Name,
 			opciones
-		).Select(d => new S.DesRec(
+		).Select(d => new IRepositorioDePedidosVenta.DesRec(
 			GGdtotip_cod: d.GGDTOTIP_COD,
 			GGdtotip_des: d.GGDTOTIP_DES,
 			Base: d.BASE.Value,
@@ -934,7 +930,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 		));
 	}
 
-	public S.PedidosCargaInicial CargaInicial(string p_empgrupo_cod, string p_emp_cod, int p_ggclipr_cod)
+	public IRepositorioDePedidosVenta.PedidosCargaInicial CargaInicial(string p_empgrupo_cod, string p_emp_cod, int p_ggclipr_cod)
 	{
 		// Default values for a new order of this client. Returns null when no row comes back and
 		// throws if more than one does.
@@ -944,7 +940,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, S {
 			p_emp_cod, 
 			"V", 
 			p_ggclipr_cod
-		).Select(p => new S.PedidosCargaInicial(
+		).Select(p => new IRepositorioDePedidosVenta.PedidosCargaInicial(
 			Ggpedtip_cod: p.GGPEDTIP_COD,
 			Ggpedtip_des: p.GGPEDTIP_DES,
 			Ggclipr_des: p.GGCLIPR_NOM,

@@ -1,10 +1,7 @@
 using Dalrazo.Filtros;
 using Dalrazo.Jsons.Modelos;
 using Dalrazo.Utilidades;
-using T = Dalrazo.Api.Abstracciones.B2B.CasosDeUso.PedidosVenta.IDireccionesPedidosVentaCrea;
-using PI = Dalrazo.Api.Abstracciones.B2B.CasosDeUso.PedidosVenta.IValidacionesActualizaLineaPedidoVenta;
-using CL = Dalrazo.Api.Abstracciones.B2B.CasosDeUso.PedidosVenta.IValidacionesCreaLineaPedidoVenta;
-using RC = Dalrazo.Api.Abstracciones.B2B.CasosDeUso.PedidosVenta.IPedidosVentaCopia;
+using Dalrazo.Api.Abstracciones.B2B.CasosDeUso.PedidosVenta;
 
 namespace Dalrazo.Api.Abstracciones.B2B.Repositorios;
 
@@ -55,7 +52,7 @@ public interface IRepositorioDePedidosVenta : IRepositorioDeDocumentos
 
     VerificacionPedido VerificaLinea(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, int p_n_linea, Permite p_permite);
 
-    VerificacionPedido VerifExisteDir(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, T.Tipo p_tipo);
+    VerificacionPedido VerifExisteDir(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, IDireccionesPedidosVentaCrea.Tipo p_tipo);
 
     IEnumerable<Direccion> DameListaDirecciones(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, Condicion p_filtros, Ordenacion p_orden, int? p_pagina, int? p_elementos);
 
@@ -67,17 +64,17 @@ public interface IRepositorioDePedidosVenta : IRepositorioDeDocumentos
 
     IEnumerable<DesRec> DameListaDescuentos(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, Condicion p_filtros, Ordenacion p_orden, int? p_pagina, int? p_elementos);
 
-    string CreaDireccion(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, T.Tipo p_tipo, string p_rsocdir_nom, string p_Dir,
+    string CreaDireccion(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, IDireccionesPedidosVentaCrea.Tipo p_tipo, string p_rsocdir_nom, string p_Dir,
         string p_Cod_postal, string p_Poblac_cod, string p_Poblac_nom, string p_Provi_cod, string p_Paises_cod, string p_Telefono, Email p_Email, string p_Telefax);
 
     void ActualizaDireccion(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, string p_tipo, JsonPatchOperacion[] p_valores);
 
     void ActualizaPedido(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, JsonPatchOperacion[] p_valores);
 
-    LineaDeValidacion ActualizaLineaValidacion(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, int? p_n_lin, PI.Campo p_campo,
+    LineaDeValidacion ActualizaLineaValidacion(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, int? p_n_lin, IValidacionesActualizaLineaPedidoVenta.Campo p_campo,
         string p_gaart_cod, string p_descrip, DateTime? p_f_entrprev, decimal? p_c_uni1, decimal? p_pr_precio);
 
-    LineaDeValidacion DameLineaValidacion(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, CL.Campo p_campo, string p_gaart_cod,
+    LineaDeValidacion DameLineaValidacion(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, IValidacionesCreaLineaPedidoVenta.Campo p_campo, string p_gaart_cod,
         string p_descrip, DateTime? p_f_entrprev, decimal p_c_uni1, decimal p_pr_precio);
 
     void ActualizaLinea(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, int p_n_lin, JsonPatchOperacion[] p_peticion);
@@ -87,7 +84,7 @@ public interface IRepositorioDePedidosVenta : IRepositorioDeDocumentos
     int CreaLinea(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, string p_gaart_cod, string p_descrip, string p_gaalmnom_cod,
         decimal p_c_uni1, decimal? p_pr_precio, decimal? p_pj_dtomed, DateTime? p_f_entrprev, string p_motivo);
 
-    Pedido CopiaPedido(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, int p_ggclipr_cod, DateTime p_f_ped, RC.RecalculaPreciosYDescuentos p_recalcula);
+    Pedido CopiaPedido(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, int p_ggclipr_cod, DateTime p_f_ped, IPedidosVentaCopia.RecalculaPreciosYDescuentos p_recalcula);
 
     void BorraPedido(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido);
 
