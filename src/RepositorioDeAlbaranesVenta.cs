@@ -121,12 +121,12 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
 
             // A page of one element is enough because type plus number pick one note.
             var LL_listado = DameListaAlbaranes( p_empgrupo_cod: p_empgrupo_cod
-                                                                                     , p_emp_cod: p_emp_cod
-                                                                                     , p_filtros: LL_condiciones
-                                                                                     , p_orden: null
-                                                                                     , p_pagina: 1
-                                                                                     , p_elementos: 1
-                                                                                     );
+                                                , p_emp_cod: p_emp_cod
+                                                , p_filtros: LL_condiciones
+                                                , p_orden: null
+                                                , p_pagina: 1
+                                                , p_elementos: 1
+                                                );
             // SingleOrDefault gives null when the note does not exist or the user may not see it;
             // since the page holds at most one element it does not throw for duplicates.
             var LL_registro = LL_listado.Elementos.SingleOrDefault();
@@ -193,14 +193,14 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
             var LL_condiciones = Condicion.Crea( filtro: "(tipo:'" + Condicion.Escapa(p_tipo) + "')" );
 
             var LL_listado = DameListaDireccion( p_empgrupo_cod: p_empgrupo_cod
-                                                                                    , p_emp_cod: p_emp_cod
-                                                                                    , p_ggalbtip_cod: p_ggalbtip_cod
-                                                                                    , p_n_albaran: p_n_albaran
-                                                                                    , p_filtros: LL_condiciones
-                                                                                    , p_orden: null
-                                                                                    , p_pagina: 1
-                                                                                    , p_elementos: 1
-                                                                                    );
+                                               , p_emp_cod: p_emp_cod
+                                               , p_ggalbtip_cod: p_ggalbtip_cod
+                                               , p_n_albaran: p_n_albaran
+                                               , p_filtros: LL_condiciones
+                                               , p_orden: null
+                                               , p_pagina: 1
+                                               , p_elementos: 1
+                                               );
             // With one element per page, SingleOrDefault yields null when the note has no address
             // of that kind.
             var LL_registro = LL_listado.SingleOrDefault();
@@ -269,14 +269,14 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
             var LL_filtros = Condicion.Crea( filtro: $"(n_lin:'{p_n_lin}')" );
 
             var LL_listado = DameListaLineas( p_empgrupo_cod: p_empgrupo_cod
-                                                                                 , p_emp_cod: p_emp_cod
-                                                                                 , p_ggalbtip_cod: p_ggalbtip_cod
-                                                                                 , p_n_albaran: p_n_albaran
-                                                                                 , p_filtros: LL_filtros
-                                                                                 , p_orden: null
-                                                                                 , p_pagina: 1
-                                                                                 , p_elementos: 1
-                                                                                 );
+                                            , p_emp_cod: p_emp_cod
+                                            , p_ggalbtip_cod: p_ggalbtip_cod
+                                            , p_n_albaran: p_n_albaran
+                                            , p_filtros: LL_filtros
+                                            , p_orden: null
+                                            , p_pagina: 1
+                                            , p_elementos: 1
+                                            );
             // Null when the line does not exist; the page size of one keeps SingleOrDefault from
             // seeing two rows.
             var LL_registro = LL_listado.SingleOrDefault();
@@ -378,11 +378,11 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
             // The header is checked first; a line is never checked when its note is missing or not
             // visible, and that header result is returned unchanged.
             var LL_resultado = VerificaAlbaran( p_empgrupo_cod: p_empgrupo_cod
-                                                                                   , p_emp_cod: p_emp_cod
-                                                                                   , p_ggalbtip_cod: p_ggalbtip_cod
-                                                                                   , p_n_albaran: p_n_albaran
-                                                                                   , p_permite: p_permite
-                                                                                   );
+                                              , p_emp_cod: p_emp_cod
+                                              , p_ggalbtip_cod: p_ggalbtip_cod
+                                              , p_n_albaran: p_n_albaran
+                                              , p_permite: p_permite
+                                              );
             if (LL_resultado != IRepositorioDeAlbaranesVenta.VerificacionAlbaran.Correcto)
             {
                 return LL_resultado;

@@ -67,9 +67,6 @@ public class RepositorioDeImpresiones: IRepositorioDeImpresiones
                p_opcion, "V", out xsl);
         // The template text is wrapped as it arrives, with no check for null or empty. A caller
         // that needs content must check it.
-        var resultado = new IRepositorioDeImpresiones.Plantilla(xsl);
-
-
-        return resultado;
+        return new IRepositorioDeImpresiones.Plantilla(xsl);
     }   
 }

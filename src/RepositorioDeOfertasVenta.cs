@@ -884,11 +884,11 @@ public class RepositorioDeOfertasVenta:RepositorioDeDocumentos, IRepositorioDeOf
    public VerificacionOferta VerifExisteDir(string p_empgrupo_cod, string p_emp_cod, string p_ggofetip_cod, int p_n_ofe,
         int p_n_revision, IDireccionesOfertaVentaCrea.Tipo p_tipo ){
 
-        var l_respuesta =this.DameFichaDeDireccion(p_empgrupo_cod, p_emp_cod, p_ggofetip_cod, p_n_ofe,
+        var l_direccion =this.DameFichaDeDireccion(p_empgrupo_cod, p_emp_cod, p_ggofetip_cod, p_n_ofe,
         p_n_revision, p_tipo.ValorEnum());
          // An address of this type that already exists gives REQUIERE_SER_LIDER. Only a missing
          // one gives ACEPTABLE.
-         return l_respuesta!= null ? VerificacionOferta.REQUIERE_SER_LIDER :VerificacionOferta.ACEPTABLE;
+         return l_direccion!= null ? VerificacionOferta.REQUIERE_SER_LIDER :VerificacionOferta.ACEPTABLE;
  
     }
     public Revision CreaOferta(string p_empgrupo_cod, string p_emp_cod, string p_ggofetip_cod, int p_ggclipr_cod, DateTime? p_f_ofe, 

@@ -110,7 +110,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, IRepositorioDe
 	/// </summary>
 	public IRepositorioDePedidosVenta.VerificacionPedido Verificapedido(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, IRepositorioDePedidosVenta.Permite p_permite)
 	{
-		decimal? filtra = null;
+		decimal? verificacion = null;
 		VERIF_CAB_DOCUM(
 			Transaccion, 
 			p_empgrupo_cod, 
@@ -121,7 +121,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, IRepositorioDe
 			"PED", 
 			usuario.Ggclipr_cod, 
 			usuario.Usrnom_cod, 
-			out filtra
+			out verificacion
 		);
 		// Verification code from the procedure: 0 and 1 mean the same for reading and writing, 2
 		// means only visible data, and 3 allows reading but denies writing. A null or any other
@@ -129,7 +129,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, IRepositorioDe
 		return p_permite switch
 		{
 			IRepositorioDePedidosVenta.Permite.SoloLectura =>
-				filtra switch
+				verificacion switch
 				{
 					0 => IRepositorioDePedidosVenta.VerificacionPedido.Permitido,
 					1 => IRepositorioDePedidosVenta.VerificacionPedido.SinAcceso,
@@ -138,7 +138,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, IRepositorioDe
 					_ => throw new NotSupportedException(),
 				},
 			IRepositorioDePedidosVenta.Permite.Escritura =>
-				filtra switch
+				verificacion switch
 				{
 					0 => IRepositorioDePedidosVenta.VerificacionPedido.Permitido,
 					1 => IRepositorioDePedidosVenta.VerificacionPedido.SinAcceso,
@@ -164,7 +164,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, IRepositorioDe
 		// result is returned as it stands, without calling the line check.
 		IRepositorioDePedidosVenta.VerificacionPedido verificaPedido = Verificapedido(p_empgrupo_cod, p_emp_cod, p_ggpedtip_cod, p_n_pedido, p_permite);
 		if(verificaPedido != IRepositorioDePedidosVenta.VerificacionPedido.Permitido) return verificaPedido;
-		decimal? filtra = null;
+		decimal? verificacion = null;
 		VERIF_LINEA_DOCUM(
 			Transaccion,
 			p_empgrupo_cod,
@@ -178,14 +178,14 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, IRepositorioDe
 			"PED",
 			usuario.Ggclipr_cod,
 			usuario.Usrnom_cod,
-			out filtra
+			out verificacion
 		);
 		// Same mapping as for the order header: code 3 allows reading the line but not changing
 		// it.
 		return p_permite switch
 		{
 			IRepositorioDePedidosVenta.Permite.SoloLectura =>
-				filtra switch
+				verificacion switch
 				{
 					0 => IRepositorioDePedidosVenta.VerificacionPedido.Permitido,
 					1 => IRepositorioDePedidosVenta.VerificacionPedido.SinAcceso,
@@ -194,7 +194,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, IRepositorioDe
 					_ => throw new NotSupportedException(),
 				},
 			IRepositorioDePedidosVenta.Permite.Escritura =>
-				filtra switch
+				verificacion switch
 				{
 					0 => IRepositorioDePedidosVenta.VerificacionPedido.Permitido,
 					1 => IRepositorioDePedidosVenta.VerificacionPedido.SinAcceso,
@@ -231,7 +231,9 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, IRepositorioDe
 		// Listings of addresses, lines, discounts and surcharges use OpcionesListado, while the
 		// order list uses OpcionesCarga.
 		string opciones = LlamadasDalrazo.OpcionesListado(p_filtros, p_orden, p_pagina, p_elementos);
-		IEnumerable<IRepositorioDePedidosVenta.Direccion> LineasDireccion = DAME_LISTA_DIRDOCUM(
+		// Returned lazily: the procedure is called only when the caller enumerates, so the
+		// transaction must still be open at that point.
+		return DAME_LISTA_DIRDOCUM(
 			Transaccion,
 			p_empgrupo_cod, 
 			p_emp_cod, 
@@ -258,9 +260,6 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, IRepositorioDe
 			Email: d.EMAIL,
 			Telefax: d.TELEFAX
 		));
-		// Returned lazily: the procedure is called only when the caller enumerates, so the
-		// transaction must still be open at that point.
-		return LineasDireccion;
 	}
 
 	public IRepositorioDePedidosVenta.Direccion DameFichaDeDireccion(string p_empgrupo_cod, string p_emp_cod, string p_ggpedtip_cod, int p_n_pedido, string p_tipo)
@@ -763,7 +762,7 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, IRepositorioDe
 		// A missing address is passed as null. An address with a code reuses that code, and one
 		// without a code is first created for the client under "ENV" so its new code can be linked
 		// to the header.
-		string? p_rsocdir_cod_env = null;
+		string? rsocdir_cod_env = null;
 		if(p_dirEnv != null)
 		{
 			if(string.IsNullOrEmpty(p_dirEnv.Rsocdir_cod))
@@ -785,16 +784,16 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, IRepositorioDe
 					p_dirEnv.Email.HasValue ? (string)p_dirEnv.Email.Value : null,
 					p_dirEnv.Telefax,
 					idioma.CultureInfo.Name,
-					ref p_rsocdir_cod_env
+					ref rsocdir_cod_env
 				);
 			}
 			else
 			{
-				p_rsocdir_cod_env = p_dirEnv.Rsocdir_cod;
+				rsocdir_cod_env = p_dirEnv.Rsocdir_cod;
 			}
 		}
 		// Billing address follows the same rule as shipping, created under "FAC".
-		string? p_rsocdir_cod_fac = null;
+		string? rsocdir_cod_fac = null;
 		if(p_dirFac != null)
 		{
 			if(string.IsNullOrEmpty(p_dirFac.Rsocdir_cod))
@@ -816,12 +815,12 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, IRepositorioDe
 					p_dirFac.Email.HasValue ? (string)p_dirFac.Email.Value : null,
 					p_dirFac.Telefax,
 					idioma.CultureInfo.Name,
-					ref p_rsocdir_cod_fac
+					ref rsocdir_cod_fac
 				);
 			}
 			else
 			{
-				p_rsocdir_cod_fac = p_dirFac.Rsocdir_cod;
+				rsocdir_cod_fac = p_dirFac.Rsocdir_cod;
 			}
 		}
 		CREA_PEDCAB(
@@ -840,8 +839,8 @@ public class RepositorioDePedidosVenta : RepositorioDeDocumentos, IRepositorioDe
 			p_comentario,
 			idioma.CultureInfo.Name,
 			usuario.Usrnom_cod,
-			p_rsocdir_cod_env,
-			p_rsocdir_cod_fac,
+			rsocdir_cod_env,
+			rsocdir_cod_fac,
 			out int? n_pedido
 		);
 		// Throws if the procedure returns no order number.

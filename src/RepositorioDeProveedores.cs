@@ -39,13 +39,10 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
         public IRepositorioDeProveedores.Proveedor? DameFichaProveedor(string p_empgrupo_cod, string p_emp_cod, int p_ggclipr_cod, string p_tip_user, int? p_xxxx_cod)
         {
             var filtro = Dalrazo.Filtros.Condicion.Crea($"(ggclipr_cod:'{p_ggclipr_cod}')");
-            LlamadasDalrazo.OpcionesListado(filtro, null, 1, 1);
 
             // With a page size of 1, SingleOrDefault sees at most one row, so it cannot throw for
             // duplicates.
-            var proveedor = DameListaProveedor(p_empgrupo_cod, p_emp_cod,p_tip_user,p_xxxx_cod, filtro, null, 1, 1).SingleOrDefault();
-           
-            return proveedor;
+            return DameListaProveedor(p_empgrupo_cod, p_emp_cod,p_tip_user,p_xxxx_cod, filtro, null, 1, 1).SingleOrDefault();
         }
 
 
@@ -129,12 +126,10 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
         /// </summary>
         public IRepositorioDeProveedores.Direccion? DameFichaDireccion(string p_empgrupo_cod, int p_ggclipr_cod, string p_tipo)
         {
-            var filtro = Dalrazo.Filtros.Condicion.Crea($"(tipo:'" + Dalrazo.Filtros.Condicion.Escapa(p_tipo) + "')");
+            var filtro = Dalrazo.Filtros.Condicion.Crea("(tipo:'" + Dalrazo.Filtros.Condicion.Escapa(p_tipo) + "')");
             
 
-            var direccion = DameListaDireccion(p_empgrupo_cod, p_ggclipr_cod,  filtro, null, 1, 1).SingleOrDefault();
-
-            return direccion;
+            return DameListaDireccion(p_empgrupo_cod, p_ggclipr_cod,  filtro, null, 1, 1).SingleOrDefault();
         }
 
         /// <summary>
@@ -187,9 +182,7 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
         public IRepositorioDeProveedores.Contacto? DameContacto(string p_empgrupo_cod, int p_ggclipr_cod, string p_contactip_cod,string p_nombre)
         {
             var filtro = Condicion.Crea($"(contactip_cod:'{Condicion.Escapa(p_contactip_cod)}',nombre:'{Condicion.Escapa(p_nombre)}')");
-            var contacto = DameListaContactos(p_empgrupo_cod, p_ggclipr_cod, filtro,null, 1, 1).SingleOrDefault();
-
-            return contacto;
+            return DameListaContactos(p_empgrupo_cod, p_ggclipr_cod, filtro,null, 1, 1).SingleOrDefault();
         }
         /// <summary>
         /// Remarks are returned as type code, description and comment, with labels in the request
@@ -213,11 +206,9 @@ namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
         /// </summary>
         public object DameIndicador(string p_empgrupo_cod, string p_emp_cod, int p_ggclipr_cod, string p_indicador)
         {
-            var indicador = DAME_INDICADOR(Transaccion, p_empgrupo_cod, p_emp_cod, "C", p_ggclipr_cod, idioma.CultureInfo.Name, p_indicador)
+            return DAME_INDICADOR(Transaccion, p_empgrupo_cod, p_emp_cod, "C", p_ggclipr_cod, idioma.CultureInfo.Name, p_indicador)
                 .Select(p_registro => p_registro.VALOR)
                 .SingleOrDefault();
-
-            return indicador;
         }
 
         /// <summary>

@@ -9,7 +9,6 @@ using static Dalrazo.Api.Abstracciones.B2B.Repositorios.IRepositorioDeTiposAlbar
 
 namespace Dalrazo.Api.ProcesosDalrazo.B2B.Repositorios
 {
-#pragma warning disable CA1861
     /// <summary>
     /// Lists the sales delivery note types of a company group, in the language of the request.
     /// </summary>

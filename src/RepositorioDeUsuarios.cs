@@ -185,17 +185,15 @@ public class RepositorioDeUsuarios : IRepositorioDeUsuarios
     {
         // Both values go into the filter text, the type with its quotes doubled; with no page or
         // size, all matching users are returned.
-        Condicion cnd = Condicion.Crea(@$"(tip_user:'{Condicion.Escapa(p_tip_user)}',xxx_cod:'{p_ggclipr_cod}')");
+        Condicion cnd = Condicion.Crea($"(tip_user:'{Condicion.Escapa(p_tip_user)}',xxx_cod:'{p_ggclipr_cod}')");
 
-        var xxx = this.DameLista
+        return this.DameLista
         (
             cnd,
             null,
             null,
             null
-        );
-
-        return xxx.Elementos;
+        ).Elementos;
     }
 
 }
