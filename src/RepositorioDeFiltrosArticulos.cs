@@ -38,8 +38,8 @@ public class RepositorioDeFiltrosArticulos : IRepositorioDeFiltrosArticulo
         DameLista(string p_empgrupo_cod,
                   string p_emp_cod)
     {
-        // The tree depth limit 6 matches the delivery note and customer repositories. Unlike those calls, this
-        // one takes no document key.
+        // The tree depth limit 6 matches the delivery note and customer repositories. Unlike those
+        // calls, this one takes no document key.
         const int numHojas = 6;
 
         // Sorted by field name in memory after the database call, then materialised with ToArray.

@@ -39,8 +39,8 @@ public class RepositorioDeFiltrosClientes : IRepositorioDeFiltrosCliente
         DameLista(string p_empgrupo_cod,
                   string p_emp_cod)
     {
-        // Fed to the customer procedure; the tree depth limit 6 is the same
-        // value the other filter repositories use.
+        // Fed to the customer procedure; the tree depth limit 6 is the same value the other filter
+        // repositories use.
         const int numHojas = 6;
 
         // Rows are sorted by field name in memory and materialised with ToArray before return.
